@@ -1,0 +1,6 @@
+[System.Serializable]
+public class LinkList
+{
+	public string linkToUrl;
+	public string buttonName;
+}

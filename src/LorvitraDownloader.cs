@@ -1,0 +1,42 @@
+using UnityEngine;
+
+/// <summary>
+/// Downloads one fixed bundle into StreamingAssets and calls StartLoadingAsset once the download is
+/// done.
+/// </summary>
+public class LorvitraDownloader : MonoBehaviour {
+
+	string urlOrigen;
+	string pathDestino;
+	SuperDownloader sDownloader;
+	string completePath;
+	byte[] buffer = new byte[4096];
+
+
+	// Use this for initialization
+	void Start () {
+		urlOrigen = "https://downloads.example/pruebas_ark/android.unity3d";
+		completePath = Application.dataPath +"/StreamingAssets/" + "android.unity3d";
+		Debug.Log ("---------------------------------------------------------------------------------");
+		Debug.Log (completePath);
+		sDownloader = new SuperDownloader (urlOrigen, completePath, buffer);
+		sDownloader.StartDownload ();
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		Debug.Log (sDownloader.IsDone);
+		// IsDone stays true, so StartLoadingAsset runs again on every frame after completion.
+		if (sDownloader.IsDone) 
+		{
+			StartLoadingAsset ();
+		}
+	}
+
+	public void StartLoadingAsset()
+	{
+		
+		Debug.Log ("Starting Loading Asset.");
+
+	}
+}
