@@ -40,6 +40,7 @@ public class DataController : Singleton<DataController>
         Latvia,
         Greece,
         Bulgaria,
+        Unknown,
     }
 
     public enum Language

@@ -33,7 +33,7 @@ public class ExtraContentIn360
 			cardboardElementList.ForEach(x => x.SetActive(true));
 
 		}
-		else if (videoMode == SceneController.VideoMode.Gyroscopic)
+		else if (videoMode == SceneController.VideoMode.Gyroscope)
 		{
 			commonElementList.ForEach(x => x.SetActive(true));
 			gyroElementList.ForEach(x => x.SetActive(true));

@@ -12,7 +12,7 @@ public class LoadingContent : MonoBehaviour
 {
 
     private string bundleName;
-    private int sceneNum;
+    public int sceneNum;
     public static AssetBundle aBundleActual;
     public static string videoActual;
    

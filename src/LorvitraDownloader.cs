@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class LorvitraDownloader : MonoBehaviour {
 
-	string urlOrigen;
+	public string urlOrigen = "https://downloads.example/pruebas_ark/android.unity3d";
 	string pathDestino;
 	SuperDownloader sDownloader;
 	string completePath;
@@ -15,7 +15,6 @@ public class LorvitraDownloader : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		urlOrigen = "https://downloads.example/pruebas_ark/android.unity3d";
 		completePath = Application.dataPath +"/StreamingAssets/" + "android.unity3d";
 		Debug.Log ("---------------------------------------------------------------------------------");
 		Debug.Log (completePath);

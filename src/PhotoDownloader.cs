@@ -12,6 +12,7 @@ public class PhotoDownloader : MonoBehaviour
 	SuperDownloader sDownloader;
 	public Text progressText;
 	string urlOrigen;
+	public string url = "https://api.example/api/v0/data";
 	string pathDestino;
 	byte[] buffer = new byte[4096];
     private int entos = 2;
@@ -88,7 +89,6 @@ public class PhotoDownloader : MonoBehaviour
 
 		byte[]rawData = form.data;
 
-		string url = "https://api.example/api/v0/data";
 
 		WWW www = new WWW(url, rawData);
 		yield return www;

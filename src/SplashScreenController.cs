@@ -12,7 +12,8 @@ public class SplashScreenController : MonoBehaviour {
 	public Fade fade; 
     private string platform;
     private SerializedItemList deserializer;
-    private string ipNum = "203.0.113.57";
+    public string ipNum = "203.0.113.57";
+    public string url = "http://lorvitra.aldevia.example/api/v0/data";
 
 	// Use this for initialization
 	IEnumerator Start () 
@@ -53,7 +54,6 @@ public class SplashScreenController : MonoBehaviour {
 			form.AddField("platform", Singleton<DataController>.Instance.deviceType);
 			form.AddField("language", Singleton<DataController>.Instance.systemLanguage.ToString());
 			byte[] rawData = form.data;
-			string url = "http://lorvitra.aldevia.example/api/v0/data";
 			WWW www = new WWW(url, rawData);
 			yield return www;
 			Debug.Log(www.text);

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SceneList : MonoBehaviour
+{
+    public static bool isIn2dVideo;
+}
