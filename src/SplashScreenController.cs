@@ -149,6 +149,7 @@ public class SplashScreenController : MonoBehaviour {
 			//Recuperar config.
 		
 		Singleton<DataController>.Instance.config = deserializer.configuration;
+		PlayerPrefs.SetInt("expirationLapse", deserializer.configuration.cache_expiration_lapse);
 		if (deserializer.configuration.imgUrl != string.Empty) {
 
 			WWW wwwConfig = new WWW (deserializer.configuration.imgUrl);
