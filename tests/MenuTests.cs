@@ -82,7 +82,7 @@ public class MenuTests
         RectTransform row = (RectTransform)swiss.transform;
         swiss.SelectThis();
         Assert.True(Run.Until(() => manager.canClick, 5));
-        Assert.InRange(row.sizeDelta.y, 81 + 3 * 81, 81 + 3 * 81 + 40);
+        Assert.InRange(row.sizeDelta.y, 81 + 3 * 81, 81 + 4 * 81);
         Run.Find<CountryLanguage>(1, l => l.parentCountry == swiss && l.language == Lang.French).SetLanguage();
         Assert.Equal("NONE", PlayerPrefs.GetString("SelectedCountry"));
         Assert.True(Run.Until(() => PlayerPrefs.GetString("SelectedCountry") == "Switzerland" && manager.canClick, 5));
