@@ -53,12 +53,12 @@ public static class FilePos
 
         ModelInfo data;
 
-        // Load takes a full path, unlike LoadAR, which builds the path from the name.
-        if (File.Exists(name))
+        // The path is built from the name as Save writes it, like LoadAR.
+        if (File.Exists(Application.persistentDataPath + "/" + name + ".3dp"))
         {
             BinaryFormatter bf = new BinaryFormatter();
             bf.Binder = new ModelInfoBinder();
-            FileStream file = File.Open(name, FileMode.Open);
+            FileStream file = File.Open(Application.persistentDataPath + "/" + name + ".3dp", FileMode.Open);
 
             data = (ModelInfo)bf.Deserialize(file);
             file.Close();
