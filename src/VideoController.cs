@@ -93,7 +93,7 @@ public class VideoController : MonoBehaviour
         else
         {
             // Needs DataController.Instance and its activeStrVideo set before playback ends.
-            btnUrl.GetComponentInChildren<Text>().text = DataController.Instance.activeStrVideo.name;
+            btnUrl.GetComponentInChildren<Text>(true).text = DataController.Instance.activeStrVideo.name;
             btnUrl.gameObject.SetActive(true);
         }
     }
