@@ -195,15 +195,16 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        bool isEnabled = true;
+        // The engine keeps this state outside the script: a component created uninitialised is enabled too.
+        bool isDisabled;
 
         public bool enabled
         {
-            get { return isEnabled; }
+            get { return !isDisabled; }
             set
             {
-                if (isEnabled == value) return;
-                isEnabled = value;
+                if (isDisabled != value) return;
+                isDisabled = !value;
                 if (gameObject != null) Player.Refresh(gameObject);
             }
         }
