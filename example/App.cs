@@ -25,6 +25,7 @@ public static class App
         server = offline ? null : new ContentServer(contentFolder);
         if (offline) Application.internetReachability = NetworkReachability.NotReachable;
         AndroidRuntimePermissions.deviceAnswers.Clear();
+        Vuforia.VuforiaRuntime.Instance = new Vuforia.VuforiaRuntime();
 
         string streamingAssets = Path.Combine(Application.dataPath, "StreamingAssets");
         Directory.CreateDirectory(streamingAssets);

@@ -312,16 +312,10 @@ public class MenuTests
         Assert.False(ArModeController.disable);
     }
 
-    static void Tracker(bool initialised)
-    {
-        typeof(VuforiaRuntime).GetProperty("HasInitialized").SetValue(VuforiaRuntime.Instance, initialised);
-    }
-
     [Fact]
     public void ArButtonAsksPermissionsThenLoadsTheArScene()
     {
         Run.Menu();
-        Tracker(false);
         Run.Find<SuperSceneLoaderHandler>().LoadNextScene("ArScene_01");
         Assert.True(Run.Printed("We have permission to access camera!") && Run.Printed("We have permission to access external storage!"));
         Assert.True(VuforiaRuntime.Instance.HasInitialized);
@@ -332,7 +326,6 @@ public class MenuTests
     public void RefusedPermissionLoadsNothingAndTheTrackerStartsOnce()
     {
         Run.Menu();
-        Tracker(false);
         SuperSceneLoaderHandler handler = Run.Find<SuperSceneLoaderHandler>();
         foreach (string permission in new[] { "android.permission.CAMERA", "android.permission.WRITE_EXTERNAL_STORAGE" })
         {

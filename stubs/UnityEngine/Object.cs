@@ -59,7 +59,7 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null) SceneManagement.SceneManager.KeepAcrossLoads(go.transform.root.gameObject);
+            if (go != null) lock (Player.sync) SceneManagement.SceneManager.KeepAcrossLoads(go.transform.root.gameObject);
         }
 
         public static T FindObjectOfType<T>() where T : Object

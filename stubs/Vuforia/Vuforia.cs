@@ -31,7 +31,8 @@ namespace Vuforia
 
     public class VuforiaRuntime
     {
-        public static readonly VuforiaRuntime Instance = new VuforiaRuntime();
+        /// <summary>Host: a new app process starts with a new runtime.</summary>
+        public static VuforiaRuntime Instance = new VuforiaRuntime();
 
         public bool HasInitialized { get; private set; }
 
