@@ -225,7 +225,6 @@ namespace UnityEngine
     /// <summary>A proxy the Java side calls back; here nothing is Java, the device stand-in calls it.</summary>
     public class AndroidJavaProxy
     {
-        public readonly string javaInterface;
-        public AndroidJavaProxy(string javaInterface) { this.javaInterface = javaInterface; }
+        public AndroidJavaProxy(string javaInterface) { }
     }
 }

@@ -17,8 +17,6 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-
         /// <summary>Size read from a PNG or JPEG header; bytes that are no image give 8x8.</summary>
         internal Texture2D(byte[] data)
         {
@@ -148,8 +146,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Transform transform { get { return collider.transform; } }
-        public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
     }
 
     public static class Physics
@@ -168,7 +164,7 @@ namespace UnityEngine
                 if (!Slab(o.x, d.x, box.size.x / 2, ref near, ref far) || !Slab(o.y, d.y, box.size.y / 2, ref near, ref far)
                     || !Slab(o.z, d.z, box.size.z / 2, ref near, ref far) || near >= best) continue;
                 best = near;
-                hitInfo = new RaycastHit { collider = box, point = ray.origin + ray.direction * near, distance = near };
+                hitInfo = new RaycastHit { collider = box };
             }
             return best < float.MaxValue;
         }

@@ -36,7 +36,7 @@ namespace UnityEngine
         byte[] body = new byte[0];
         AssetBundle bundle;
 
-        public string url { get; private set; }
+        readonly string url;
         public string error { get; private set; }
         public bool isDone { get { return done; } }
         public override bool keepWaiting { get { return !done; } }
@@ -79,7 +79,6 @@ namespace UnityEngine
             done = true;
         }
 
-        public byte[] bytes { get { return body; } }
         public string text { get { return Encoding.UTF8.GetString(body); } }
         public Texture2D texture { get { return new Texture2D(body); } }
 
@@ -105,13 +104,10 @@ namespace UnityEngine
     {
         volatile bool done;
 
-        public string ip { get; private set; }
-        public int time { get; private set; } = -1;
         public bool isDone { get { return done; } }
 
         public Ping(string address)
         {
-            ip = address;
             if (Application.internetReachability == NetworkReachability.NotReachable) return;
             Task.Run(() =>
             {
@@ -119,7 +115,6 @@ namespace UnityEngine
                 {
                     var reply = new System.Net.NetworkInformation.Ping().Send(address, 5000);
                     if (reply.Status != System.Net.NetworkInformation.IPStatus.Success) return;
-                    time = (int)reply.RoundtripTime;
                     done = true;
                 }
                 catch (Exception)

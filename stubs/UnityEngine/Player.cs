@@ -65,7 +65,7 @@ namespace UnityEngine
         static bool inEndOfFrame;
 
         public static int frameCount { get; private set; }
-        public static bool inFrame { get; private set; }
+        static bool inFrame;
         /// <summary>Set by Application.Quit.</summary>
         public static bool quit { get; set; }
         /// <summary>When false, printed lines are kept but not written to the console.</summary>
