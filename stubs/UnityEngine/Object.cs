@@ -52,9 +52,9 @@ namespace UnityEngine
             return Player.Clone(original, position, rotation, parent);
         }
 
-        public static void Destroy(Object obj) { Player.Destroy(obj, false); }
+        public static void Destroy(Object obj) { Player.Destroy(obj); }
 
-        public static void DestroyObject(Object obj) { Player.Destroy(obj, false); }
+        public static void DestroyObject(Object obj) { Player.Destroy(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -92,7 +92,7 @@ namespace UnityEngine
             {
                 bool rect = components.Contains(typeof(RectTransform));
                 Attach(rect ? new RectTransform() : new Transform());
-                if (!isAsset) SceneManagement.SceneManager.AddRoot(this);
+                SceneManagement.SceneManager.AddRoot(this);
                 foreach (Type t in components.Where(t => t != typeof(RectTransform))) AddComponent(t);
                 Player.Refresh(this);
             }

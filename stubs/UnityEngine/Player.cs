@@ -142,7 +142,7 @@ namespace UnityEngine
                 List<Behaviour> live;
                 do
                 {
-                    live = Behaviours().Where(b => !b.started && Eligible(b)).ToList();
+                    live = FindAll<Behaviour>().Where(b => !b.started && Eligible(b)).ToList();
                     foreach (Behaviour b in live)
                     {
                         if (b.started || !Eligible(b)) continue;
@@ -171,16 +171,11 @@ namespace UnityEngine
             }
         }
 
-        static IEnumerable<Behaviour> Behaviours()
-        {
-            return SceneManager.AllRoots().SelectMany(r => r.transform.GetComponentsInChildren<Behaviour>(false));
-        }
-
         static bool Eligible(Behaviour b) { return !b.destroyed && b.enabled && b.gameObject.activeInHierarchy; }
 
         static void SendAll(string message)
         {
-            foreach (Behaviour b in Behaviours().ToList())
+            foreach (Behaviour b in FindAll<Behaviour>().ToList())
             {
                 if (b.started && Eligible(b)) Send(b, message);
             }
@@ -380,11 +375,10 @@ namespace UnityEngine
             coroutines.Remove(c);
         }
 
-        internal static void Destroy(Object obj, bool now)
+        internal static void Destroy(Object obj)
         {
             if ((object)obj == null || obj.destroyed) return;
-            if (now) DestroyNow(obj);
-            else lock (sync) toDestroy.Add(obj);
+            lock (sync) toDestroy.Add(obj);
         }
 
         internal static void DestroyNow(Object obj)
@@ -475,24 +469,24 @@ namespace UnityEngine
             {
                 if (f.IsStatic || f.DeclaringType == typeof(Object) || f.DeclaringType == typeof(Component)) continue;
                 if (!engine && f.DeclaringType != typeof(Behaviour) && !Serialised(f)) continue;
-                f.SetValue(to, Remap(f.GetValue(from), map, to));
+                f.SetValue(to, Remap(f.GetValue(from), map));
             }
         }
 
-        static object Remap(object value, Dictionary<Object, Object> map, Component owner)
+        static object Remap(object value, Dictionary<Object, Object> map)
         {
             if (value is Object o) return map.TryGetValue(o, out Object mapped) ? mapped : o;
             if (value is UnityEventBase e) return e.CopyFor(d => d.Target is Object t && map.TryGetValue(t, out Object m) ? m : d.Target);
             if (value is IList list && value.GetType().IsGenericType && typeof(Object).IsAssignableFrom(value.GetType().GetGenericArguments()[0]))
             {
                 IList copy = (IList)Activator.CreateInstance(value.GetType());
-                foreach (object item in list) copy.Add(Remap(item, map, owner));
+                foreach (object item in list) copy.Add(Remap(item, map));
                 return copy;
             }
             if (value is Array array && typeof(Object).IsAssignableFrom(array.GetType().GetElementType()))
             {
                 Array copy = Array.CreateInstance(array.GetType().GetElementType(), array.Length);
-                for (int i = 0; i < array.Length; i++) copy.SetValue(Remap(array.GetValue(i), map, owner), i);
+                for (int i = 0; i < array.Length; i++) copy.SetValue(Remap(array.GetValue(i), map), i);
                 return copy;
             }
             return value;
