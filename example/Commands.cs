@@ -1,4 +1,4 @@
-// The player's commands: wait, tap, touch, get, prefs, scene and quit.
+// The player's commands: wait, tap, touch, get, set, answer, prefs, scene and quit.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -22,6 +22,8 @@ public static class Commands
             case "tap": Tap(rest[0], rest.Skip(1).ToArray()); break;
             case "touch": Touch(rest); break;
             case "get": Player.Print(Format(Get(rest[0]))); break;
+            case "set": Set(rest[0], rest[1]); break;
+            case "answer": lock (AndroidRuntimePermissions.deviceAnswers) AndroidRuntimePermissions.deviceAnswers[rest[0]] = (AndroidRuntimePermissions.Permission)Value(typeof(AndroidRuntimePermissions.Permission), rest[1]); break;
             case "prefs": Player.Print(!PlayerPrefs.HasKey(rest[0]) ? "(none)" : PlayerPrefs.GetString(rest[0]) != string.Empty ? PlayerPrefs.GetString(rest[0]) : PlayerPrefs.GetInt(rest[0]).ToString()); break;
             case "scene": SceneManager.LoadScene(rest[0]); break;
             case "quit": Player.quit = true; break;
@@ -70,14 +72,19 @@ public static class Commands
     {
         try
         {
-            return parameters.Select((p, i) => p.ParameterType == typeof(string) ? args[i]
-                : p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i], true)
-                : System.Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+            return parameters.Select((p, i) => Value(p.ParameterType, args[i])).ToArray();
         }
         catch (Exception)
         {
             return null;
         }
+    }
+
+    static object Value(Type type, string text)
+    {
+        return type == typeof(string) ? text
+            : type.IsEnum ? Enum.Parse(type, text, true)
+            : System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
     }
 
     static void Touch(string[] args)
@@ -100,20 +107,37 @@ public static class Commands
     /// <summary>"Type[#n].member[.member…]"; a static member needs no object.</summary>
     public static object Get(string path)
     {
+        object owner;
+        MemberInfo member = Member(path, out owner);
+        return member is FieldInfo f ? f.GetValue(owner) : ((PropertyInfo)member).GetValue(owner);
+    }
+
+    /// <summary>Sets the member that get reads at the same path.</summary>
+    static void Set(string path, string text)
+    {
+        object owner;
+        MemberInfo member = Member(path, out owner);
+        if (member is FieldInfo f) f.SetValue(owner, Value(f.FieldType, text));
+        else ((PropertyInfo)member).SetValue(owner, Value(((PropertyInfo)member).PropertyType, text));
+    }
+
+    /// <summary>The last member of the path and the object that holds it (null for a static one).</summary>
+    static MemberInfo Member(string path, out object owner)
+    {
         string[] parts = path.Split('.');
         const BindingFlags any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy;
         Type type = FindType(parts[0].Split('#')[0]);
         FieldInfo staticField = type.GetField(parts[1], any);
-        object value = staticField != null && staticField.IsStatic ? null : Find(parts[0]);
-        foreach (string member in parts.Skip(1))
+        owner = staticField != null && staticField.IsStatic ? null : Find(parts[0]);
+        MemberInfo member = null;
+        foreach (string name in parts.Skip(1))
         {
-            Type t = value != null ? value.GetType() : type;
-            FieldInfo f = t.GetField(member, any);
-            PropertyInfo p = f == null ? t.GetProperty(member, any) : null;
-            if (f == null && p == null) throw new ArgumentException("no member " + member + " on " + t.Name);
-            value = f != null ? f.GetValue(value) : p.GetValue(value);
+            if (member != null) owner = member is FieldInfo f ? f.GetValue(owner) : ((PropertyInfo)member).GetValue(owner);
+            Type t = owner != null ? owner.GetType() : type;
+            member = (MemberInfo)t.GetField(name, any) ?? t.GetProperty(name, any);
+            if (member == null) throw new ArgumentException("no member " + name + " on " + t.Name);
         }
-        return value;
+        return member;
     }
 
     public static string Format(object value)

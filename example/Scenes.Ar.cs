@@ -33,12 +33,6 @@ public static partial class Scenes
         GameObject manager = Go("VideoManager");
         VideoController video = manager.AddComponent<VideoController>();
         video.videoPlayer = player.GetComponent<MediaPlayer>();
-        video.videoURL = App.url + "/videos/stream.mp4";
-        video.UrlPath = "https://www.example.com/poster";
-        video.myAutoplay = true;
-        video.hasLink = true;
-        video.nativeVideoX = 1280;
-        video.nativeVideoY = 720;
         video.debugger = Ui<Text>("Debugger", canvas);
         GameObject link = Ui("BtnUrl", canvas, 400, 100);
         link.AddComponent<Button>();
@@ -93,9 +87,12 @@ public static partial class Scenes
     static void ArMode()
     {
         Basics(true);
+        Camera.main.gameObject.AddComponent<scr_CamRotate>();
         GameObject target = Go("ImageTarget");
         target.AddComponent<AR3dController>();
         target.AddComponent<LorvitraContentLoading1>().bundleName = "model";
+        Go("Wheels").AddComponent<scr_wheels>();
+        Go("Downloader").AddComponent<LorvitraDownloader>().urlOrigen = App.url + "/files/model.unity3d";
     }
 
     static void ModelLoading()

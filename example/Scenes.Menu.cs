@@ -16,6 +16,8 @@ public static partial class Scenes
         controller.arSceneName = "ImageRecognition";
         menu.AddComponent<NewMenuController>();
         menu.AddComponent<AndroidBackToScene>();
+        menu.AddComponent<ForceOrientation>().orientation = ForceOrientation.Orientation.AutoPortrait;
+        Go("DebugPanel").AddComponent<DebugStuff.DebugBuild>();
 
         GameObject links = Go("Links");
         links.AddComponent<NewMainMenuController>().uiAnimator = Ui<Animator>("UiAnimator", canvas);
@@ -48,6 +50,12 @@ public static partial class Scenes
         loader.longUiItem = Item("LongItem", prefabs.transform, 600);
         loader.augmentContainer = Rect(container);
         loader.spacing = 20;
+
+        GameObject popup = Ui("Popup", canvas, 600, 400);
+        popup.transform.localScale = Vector3.zero;
+        AutoScaler scaler = Ui<AutoScaler>("Scaler", popup.transform);
+        scaler.appearCurve = AnimationCurve.EaseInOut(0, 0, 1, 1);
+        scaler.timeToScale = 0.5f;
 
         GameObject share = Ui("ShareStats", canvas, 200, 80);
         share.AddComponent<ShareStats>().shared = share.AddComponent<Toggle>();

@@ -10,7 +10,6 @@ public static partial class Scenes
         Transform canvas = Basics(true);
         PhotoDownloader downloader = Go("PhotoDownloader").AddComponent<PhotoDownloader>();
         downloader.progressText = Ui<Text>("Progress", canvas);
-        downloader.dumpJsonAndroid = App.Content("offline.json");
         downloader.url = App.url + "/api/v0/data";
     }
 
@@ -42,6 +41,12 @@ public static partial class Scenes
         hotSpots.AddComponent<HotSpotManager>();
         HotSpot(hotSpots.transform, "Lighthouse", new Vector3(0, 0, 10));
         HotSpot(hotSpots.transform, "Boat", new Vector3(10, 0, 0));
+        Billboard2 board = Go("LighthouseLabel", hotSpots.transform).AddComponent<Billboard2>();
+        board.transform.position = new Vector3(0, 3, 10);
+        board.target = Camera.main.gameObject;
+        board.damping = 2;
+        Go("BoatLabel", hotSpots.transform).AddComponent<CopyPlayerRotation>().transform.position = new Vector3(10, 3, 0);
+        Go("Title", hotSpots.transform).AddComponent<DampedLookAt>().transform.position = new Vector3(0, -3, 8);
 
         GameObject controller = Go("Controller");
         UiContentManager content = controller.AddComponent<UiContentManager>();

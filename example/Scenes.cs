@@ -76,6 +76,7 @@ public static partial class Scenes
     {
         Transform canvas = Basics(true);
         GameObject splash = Go("Splash");
+        splash.AddComponent<ForceScreenMode>().orientation = ScreenOrientation.Portrait;
         Fader(splash, canvas);
         SplashScreenController controller = splash.AddComponent<SplashScreenController>();
         controller.waitTime = 1;

@@ -134,7 +134,7 @@ public class PhotoDownloader : MonoBehaviour
 
 		List<ExpList> eList = new List<ExpList>();
 		eList = deserializer.experiences;
-		sPhoto = new Serialized360Photo(eList[0]);
+		sPhoto = new Serialized360Photo(eList.Find(e => e.name == Singleton<DataController>.Instance.activePhoto360.mediaName));
 		Singleton<DataController>.Instance.activePhoto360 = sPhoto;
 
 		#endregion

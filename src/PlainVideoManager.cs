@@ -44,8 +44,8 @@ public class PlainVideoManager : MonoBehaviour, ITrackableEventHandler
             //RESTART
             if (vController.myAutoplay == true)
             {
-                // With autoplay, the play button and texture stay hidden until playback brings the
-                // texture back.
+                // With autoplay, the play button and texture are hidden here; the restart below
+                // opens the video and shows the texture for the experience's mode.
                 btnPlay.SetActive(false);
                 videoTexture.gameObject.SetActive(false);
             }
@@ -60,7 +60,7 @@ public class PlainVideoManager : MonoBehaviour, ITrackableEventHandler
             {
                 if (btnPlay.activeInHierarchy == false)
                 {
-                    vController.RestartVideoInstance();
+                    vController.RestartVideoInstance(DataController.Instance.activeStrVideo.timeToFullScreen);
                 }
             }            
         }

@@ -18,6 +18,7 @@ public class ShareStats: MonoBehaviour {
         {
             shared.isOn = false;
         }
+        Singleton<DataController>.Instance.shareStats = !shared.isOn;
     }
     public void ShareStatistics ()
    {

@@ -42,7 +42,7 @@ public class StatsHandler : MonoBehaviour
             {
                 Debug.Log(PlayerPrefs.GetString("PendingStats"));
                 // Loading the stored queue into offlineExperience means later failed visits are
-                // appended to it instead of replacing it.
+                // appended to it until a resend is confirmed, which empties it.
                 DeserializeJson(PlayerPrefs.GetString("PendingStats"));
 
                 // Reuse an existing PingHelper so a second one is never added to the same
@@ -321,6 +321,7 @@ public class StatsHandler : MonoBehaviour
                 // JSON stays for the next attempt.
                 PlayerPrefs.DeleteKey("HasPendingStats");
                 PlayerPrefs.DeleteKey("PendingStats");
+                offlineExperience.offlineStatsList.Clear();
                 PlayerPrefs.Save();
             }
             else
@@ -378,9 +379,11 @@ public class StatsHandler : MonoBehaviour
 
             if (CheckAnswer(www.text))
             {
-                // Clearing both keys makes the next Start see no pending stats.
+                // Clearing both keys makes the next Start see no pending stats; the in-memory
+                // queue is emptied too, so a later failed visit does not store these again.
                 PlayerPrefs.DeleteKey("HasPendingStats");
                 PlayerPrefs.DeleteKey("PendingStats");
+                offlineExperience.offlineStatsList.Clear();
                 PlayerPrefs.Save();
             }
             else

@@ -46,6 +46,15 @@ public class VideoController : MonoBehaviour
 
     void Start()
     {
+        // The chosen streaming experience gives the video, its link, its autoplay and its size.
+        SerializedStreaming strVideo = DataController.Instance.activeStrVideo;
+        videoURL = strVideo.mediaUrl;
+        UrlPath = strVideo.linkUrl;
+        myAutoplay = strVideo.myautoplay;
+        myAutoURL = strVideo.myAutoUrl;
+        hasLink = strVideo.hasLink;
+        nativeVideoX = strVideo.videoWidth;
+        nativeVideoY = strVideo.videoHeight;
         // Tilts the texture 90 degrees about X so it lies on the image plane when rotated.
         rotation.eulerAngles = new Vector3(90, 0, 0);
         // Throws if no CloudRecoTrackableEventHandler is in the scene, since gameObject is read

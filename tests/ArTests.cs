@@ -20,15 +20,33 @@ public class ArTests
 
     static void Track(TrackableBehaviour.Status status) { Run.Find<TrackableBehaviour>().SetStatus(status); }
 
-    /// <summary>The example's poster scene started directly, with a streaming experience of the given delay.</summary>
+    /// <summary>The example's poster scene loaded directly, with the first streaming experience at the given delay.</summary>
     static VideoController Poster(float timeToFullScreen)
     {
         MarkerManager1.canStartTracking = true;
-        Run.Start("ArScene_01");
-        Singleton<DataController>.Instance.activeStrVideo.timeToFullScreen = timeToFullScreen;
+        Run.Start("ImageRecognition");
+        SerializedStreaming chosen = new SerializedStreaming(JsonUtility.FromJson<SerializedItemList>(App.Content("data.json")).experiences[2]);
+        chosen.timeToFullScreen = timeToFullScreen;
+        Singleton<DataController>.Instance.activeStrVideo = chosen;
+        Run.Load("ArScene_01");
         Player.Frame();
         return Run.Find<VideoController>();
     }
+
+    /// <summary>The n-th streaming item chosen in the menu, then the menu's AR button.</summary>
+    static VideoController PosterFromMenu(int n)
+    {
+        MarkerManager1.canStartTracking = true;
+        Run.Menu();
+        Assert.True(Run.Until(() => UnityEngine.Object.FindObjectsOfType<AugmentToExperience>().Count(e => e.expType == AugmentToExperience.ExpType.VideoStreaming) == 2, 15));
+        Run.Find<AugmentToExperience>(n, e => e.expType == AugmentToExperience.ExpType.VideoStreaming).ChangeToExperience();
+        Run.Find<SuperSceneLoaderHandler>().LoadNextScene("ArScene_01");
+        Assert.True(Run.Loaded("ArScene_01"));
+        Player.Frame();
+        return Run.Find<VideoController>();
+    }
+
+    static int Gets(string path) { lock (App.server.requests) return App.server.requests.Count(r => r.path == path); }
 
     /// <summary>Saved prefs and the example's model bundle, then the loading scene.</summary>
     static void LoadModel(int expType)
@@ -44,22 +62,15 @@ public class ArTests
     [Fact]
     public void PosterVideoChosenInTheMenuPlaysMovesIntoTheCameraAndOffersTheLink()
     {
-        MarkerManager1.canStartTracking = true;
-        Run.Menu();
-        Assert.True(Run.Until(() => UnityEngine.Object.FindObjectsOfType<AugmentToExperience>().Any(e => e.expType == AugmentToExperience.ExpType.VideoStreaming), 15));
-        Run.Find<AugmentToExperience>(1, e => e.expType == AugmentToExperience.ExpType.VideoStreaming).ChangeToExperience();
-        Run.Find<SuperSceneLoaderHandler>().LoadNextScene("ArScene_01");
-        Assert.True(Run.Loaded("ArScene_01"));
-        Player.Frame();
-        VideoController video = Run.Find<VideoController>();
+        VideoController video = PosterFromMenu(1);
         TransitionToFullScreen transition = Run.Find<TransitionToFullScreen>();
 
         Track(TrackableBehaviour.Status.TRACKED);
         Assert.False(video.btnPlay.activeSelf);
-        Assert.False(video.videoTexture.activeSelf);
-        Assert.True(video.loadingPanelFullScreen.gameObject.activeSelf);
+        Assert.True(video.videoTexture.activeSelf);
+        Assert.True(video.loadingPanelWorldCanvas.gameObject.activeSelf);
         Assert.True(Run.Until(() => Run.Printed("First frame ready"), 20));
-        Assert.Contains(App.server.requests, r => r.path == "/videos/stream.mp4");
+        Assert.Equal(1, Gets("/videos/stream.mp4"));
         Assert.False(video.loadingPanelFullScreen.gameObject.activeSelf);
         Assert.False(video.loadingPanelWorldCanvas.gameObject.activeSelf);
 
@@ -78,6 +89,28 @@ public class ArTests
         Assert.False(video.loadingPanelFullScreen.gameObject.activeSelf);
         Assert.True(video.GetVideoInCamera());
         Assert.False(Run.Printed("Closing Media Player"));
+    }
+
+    [Fact]
+    public void SecondPosterVideoPlaysItsOwnVideoOnThePosterWithItsLinkAndReopensWhenFoundAgain()
+    {
+        VideoController video = PosterFromMenu(2);
+        Track(TrackableBehaviour.Status.TRACKED);
+        Assert.True(Run.Until(() => Run.Printed("First frame ready"), 20));
+        Assert.Equal((1, 0), (Gets("/videos/trailer.mp4"), Gets("/videos/stream.mp4")));
+        Assert.True(video.videoTexture.activeSelf);
+        Assert.False(video.GetVideoInCamera());
+        Assert.True(Run.Until(() => Run.Printed("Finished Playing"), 20));
+        Assert.Equal("Trailer", video.btnUrl.GetComponentInChildren<Text>().text);
+        video.OpenURL();
+        Assert.True(Run.Printed("OpenURL: https://www.example.com/trailer"));
+
+        Track(TrackableBehaviour.Status.NOT_FOUND);
+        Assert.False(video.videoTexture.activeSelf);
+        Player.Frame();
+        Track(TrackableBehaviour.Status.TRACKED);
+        Assert.True(Run.Until(() => Gets("/videos/trailer.mp4") == 2, 10));
+        Assert.True(video.videoTexture.activeSelf);
     }
 
     [Fact]
@@ -240,12 +273,12 @@ public class ArTests
     public void DownloaderFetchesItsBundleThenStartsLoadingAndWaitsOnAMissingOne()
     {
         Run.Start("VersionChecker");
-        string path = Application.dataPath + "/StreamingAssets/android.unity3d";
         new GameObject("Downloader").AddComponent<LorvitraDownloader>().urlOrigen = App.url + "/files/none.unity3d";
         Player.Play(1);
         Assert.False(Run.Printed("Starting Loading Asset."));
 
-        new GameObject("Downloader").AddComponent<LorvitraDownloader>().urlOrigen = App.url + "/files/model.unity3d";
+        Run.Start("ArMode");
+        string path = Application.dataPath + "/StreamingAssets/android.unity3d";
         Assert.True(Run.Until(() => Run.Printed("Starting Loading Asset."), 10));
         Assert.Equal(File.ReadAllBytes(Path.Combine(App.contentFolder, "files", "model.unity3d")), File.ReadAllBytes(path));
         Assert.Contains(App.server.requests, r => r.method == "GET" && r.path == "/files/model.unity3d");

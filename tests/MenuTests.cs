@@ -269,7 +269,7 @@ public class MenuTests
 
         Run.Start("MainMenu2", folder: folder);
         share = Run.Find<ShareStats>();
-        Assert.True(share.shared.isOn);
+        Assert.Equal((true, false), (share.shared.isOn, Data.shareStats));
         share.shared.isOn = false;
         share.ShareStatistics();
         Assert.Equal((0, true), (PlayerPrefs.GetInt("toggled"), Data.shareStats));

@@ -67,14 +67,17 @@ public class PhotoVideoTests
     public void ChosenPhotoIsDownloadedThenItsTheatreLoads()
     {
         Run.Menu();
-        Choose(Exp.Photo360);
+        Run.Find<AugmentToExperience>(2, a => a.expType == Exp.Photo360).ChangeToExperience();
         Assert.StartsWith("Downloaded: ", Progress("360PhotoTeather"));
         var form = Asked("POST", "/api/v0/data").Last().form;
         Assert.Equal(("android", Data.systemLanguage, "", SystemInfo.deviceUniqueIdentifier, "True"),
             (form["platform"], form["language"], form["detected_marker"], form["device"], form["save_stats"]));
-        Assert.Single(Asked("GET", "/files/" + Bundle));
-        Assert.Equal(File.ReadAllBytes(Path.Combine(App.contentFolder, "files", Bundle)), File.ReadAllBytes(Data.writePath + Bundle));
-        Assert.Equal("Harbour", Data.activePhoto360.mediaName);
+        Assert.Single(Asked("GET", "/files/beach.unity3d"));
+        Assert.Empty(Asked("GET", "/files/" + Bundle));
+        Assert.Equal(File.ReadAllBytes(Path.Combine(App.contentFolder, "files", "beach.unity3d")), File.ReadAllBytes(Data.writePath + "beach.unity3d"));
+        Assert.Equal("Beach", Data.activePhoto360.mediaName);
+        Assert.True(Run.Until(() => Run.Find<PhotoManager>().photoList.Count > 0));
+        Assert.Equal(new[] { "beach_day", "beach_night" }, Run.Find<PhotoManager>().photoList.Select(t => t.name));
     }
 
     [Fact]
@@ -83,11 +86,9 @@ public class PhotoVideoTests
         Run.Menu();
         string file = Data.writePath + Bundle;
         File.Copy(Path.Combine(App.contentFolder, "files", Bundle), file);
-        App.server.answers["/api/v0/data"] = App.Content("data.json").Replace("\"Harbour\"", "\"Lake\"");
-        Assert.True(Goes("360PhotoTeather", () => Run.Load("PhotoLoading"), 3));
+        Assert.True(Goes("360PhotoTeather", () => Choose(Exp.Photo360), 10));
         Assert.Empty(Asked("GET", "/files/" + Bundle));
         Assert.Equal(DateTime.Today.ToUniversalTime().ToString(), PlayerPrefs.GetString(Bundle));
-        Assert.Equal("Lake", Data.activePhoto360.mediaName);
 
         App.server.answers["/api/v0/data"] = "{\"result\":{\"ack\":0,\"status_code\":401,\"error_message\":\"refused\"}}";
         Assert.True(Goes("MainMenu2", () => Run.Load("PhotoLoading")));

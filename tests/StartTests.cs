@@ -11,7 +11,7 @@ public class StartTests
         Assert.True(Run.Loaded("Welcome"));
         DataController data = Singleton<DataController>.Instance;
         Assert.True(data.isConnected);
-        Assert.Equal((1, 1, 1, 1), (data.photoExpList.Count, data.video360ExpList.Count, data.strVideoList.Count, data.obj3DExpList.Count));
+        Assert.Equal((2, 1, 2, 1), (data.photoExpList.Count, data.video360ExpList.Count, data.strVideoList.Count, data.obj3DExpList.Count));
         Assert.Equal("Harbour", data.photoExpList[0].mediaName);
         Assert.All(data.expList, e => Assert.True(e.img.width > 8));
         Assert.Equal(16, data.config.augmentImg.width);

@@ -96,6 +96,24 @@ public class StatsBehaviourTests
     }
 
     [Fact]
+    public void AResentVisitIsNotQueuedAgainWhenALaterOneFails()
+    {
+        string folder = Run.NewFolder();
+        Run.Start("MainMenu2", offline: true, folder: folder);
+        Visit(21);
+        Queued(21);
+        Run.Start("MainMenu2", folder: folder);
+        Assert.True(Run.Until(() => !Pending(), 15));
+        Application.internetReachability = NetworkReachability.NotReachable;
+        Visit(22);
+        Queued(22);
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        Run.Start("MainMenu2", folder: folder);
+        Assert.True(Run.Until(() => !Pending(), 15));
+        Assert.Equal(new[] { 22 }, Sent(Posts(Offline).Single().form["data"]));
+    }
+
+    [Fact]
     public void StatsSenderResendsTheStoredQueueWithoutPinging()
     {
         string folder = Run.NewFolder();
@@ -150,11 +168,9 @@ public class StatsBehaviourTests
     [Fact]
     public void OrientationSettlesThenRotatesWithinItsKind()
     {
-        Run.Start("VersionChecker");
         Screen.orientation = ScreenOrientation.LandscapeLeft;
         Screen.autorotateToLandscapeLeft = Screen.autorotateToLandscapeRight = true;
-        new GameObject("Portrait").AddComponent<ForceOrientation>().orientation = ForceOrientation.Orientation.AutoPortrait;
-        Player.Frame();
+        Run.Start("MainMenu2");
         Player.Frame();
         Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
         Assert.True(Run.Until(() => Screen.orientation == ScreenOrientation.AutoRotation, 5));

@@ -1,7 +1,8 @@
 // Stand-in for the video player plug-in's MediaPlayer: it opens a file or a URL and raises the
 // player's events as playback would go, without decoding anything. A readable source gives
 // MetaDataReady, ReadyToPlay, Started and FirstFrameReady over the next frames, then
-// FinishedPlaying after a second of playing unless it loops; an unreadable one gives Error.
+// FinishedPlaying after a second of playing unless it loops; an unreadable one gives Error. At
+// Start it opens its path unless a video is already opening.
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
@@ -45,7 +46,7 @@ namespace RenderHeads.Media.AVProVideo
 
         void Start()
         {
-            if (m_AutoOpen && !string.IsNullOrEmpty(m_VideoPath)) OpenVideoFromFile(m_VideoLocation, m_VideoPath, m_AutoStart);
+            if (m_AutoOpen && opening == null && !string.IsNullOrEmpty(m_VideoPath)) OpenVideoFromFile(m_VideoLocation, m_VideoPath, m_AutoStart);
         }
 
         public bool OpenVideoFromFile(FileLocation location, string path, bool autoPlay = true)
