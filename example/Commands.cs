@@ -108,7 +108,11 @@ public static class Commands
     public static object Get(string path)
     {
         object owner;
-        MemberInfo member = Member(path, out owner);
+        return Read(Member(path, out owner), owner);
+    }
+
+    static object Read(MemberInfo member, object owner)
+    {
         return member is FieldInfo f ? f.GetValue(owner) : ((PropertyInfo)member).GetValue(owner);
     }
 
@@ -118,7 +122,7 @@ public static class Commands
         object owner;
         MemberInfo member = Member(path, out owner);
         if (member is FieldInfo f) f.SetValue(owner, Value(f.FieldType, text));
-        else ((PropertyInfo)member).SetValue(owner, Value(((PropertyInfo)member).PropertyType, text));
+        else if (member is PropertyInfo p) p.SetValue(owner, Value(p.PropertyType, text));
     }
 
     /// <summary>The last member of the path and the object that holds it (null for a static one).</summary>
@@ -132,7 +136,7 @@ public static class Commands
         MemberInfo member = null;
         foreach (string name in parts.Skip(1))
         {
-            if (member != null) owner = member is FieldInfo f ? f.GetValue(owner) : ((PropertyInfo)member).GetValue(owner);
+            if (member != null) owner = Read(member, owner);
             Type t = owner != null ? owner.GetType() : type;
             member = (MemberInfo)t.GetField(name, any) ?? t.GetProperty(name, any);
             if (member == null) throw new ArgumentException("no member " + name + " on " + t.Name);

@@ -46,8 +46,6 @@ public class ArTests
         return Run.Find<VideoController>();
     }
 
-    static int Gets(string path) { lock (App.server.requests) return App.server.requests.Count(r => r.path == path); }
-
     /// <summary>Saved prefs and the example's model bundle, then the loading scene.</summary>
     static void LoadModel(int expType)
     {
@@ -70,7 +68,7 @@ public class ArTests
         Assert.True(video.videoTexture.activeSelf);
         Assert.True(video.loadingPanelWorldCanvas.gameObject.activeSelf);
         Assert.True(Run.Until(() => Run.Printed("First frame ready"), 20));
-        Assert.Equal(1, Gets("/videos/stream.mp4"));
+        Assert.Equal(1, Run.Asked("GET", "/videos/stream.mp4").Length);
         Assert.False(video.loadingPanelFullScreen.gameObject.activeSelf);
         Assert.False(video.loadingPanelWorldCanvas.gameObject.activeSelf);
 
@@ -97,7 +95,7 @@ public class ArTests
         VideoController video = PosterFromMenu(2);
         Track(TrackableBehaviour.Status.TRACKED);
         Assert.True(Run.Until(() => Run.Printed("First frame ready"), 20));
-        Assert.Equal((1, 0), (Gets("/videos/trailer.mp4"), Gets("/videos/stream.mp4")));
+        Assert.Equal((1, 0), (Run.Asked("GET", "/videos/trailer.mp4").Length, Run.Asked("GET", "/videos/stream.mp4").Length));
         Assert.True(video.videoTexture.activeSelf);
         Assert.False(video.GetVideoInCamera());
         Assert.True(Run.Until(() => Run.Printed("Finished Playing"), 20));
@@ -109,7 +107,7 @@ public class ArTests
         Assert.False(video.videoTexture.activeSelf);
         Player.Frame();
         Track(TrackableBehaviour.Status.TRACKED);
-        Assert.True(Run.Until(() => Gets("/videos/trailer.mp4") == 2, 10));
+        Assert.True(Run.Until(() => Run.Asked("GET", "/videos/trailer.mp4").Length == 2, 10));
         Assert.True(video.videoTexture.activeSelf);
     }
 
@@ -281,7 +279,7 @@ public class ArTests
         string path = Application.dataPath + "/StreamingAssets/android.unity3d";
         Assert.True(Run.Until(() => Run.Printed("Starting Loading Asset."), 10));
         Assert.Equal(File.ReadAllBytes(Path.Combine(App.contentFolder, "files", "model.unity3d")), File.ReadAllBytes(path));
-        Assert.Contains(App.server.requests, r => r.method == "GET" && r.path == "/files/model.unity3d");
+        Assert.NotEmpty(Run.Asked("GET", "/files/model.unity3d"));
     }
 
     [Fact]

@@ -25,11 +25,6 @@ public class PhotoVideoTests
         return Run.Until(() => Count("Scene loaded: " + scene) > n, seconds);
     }
 
-    static ContentServer.Request[] Asked(string method, string path)
-    {
-        lock (App.server.requests) return App.server.requests.Where(r => r.method == method && r.path == path).ToArray();
-    }
-
     static void Choose(Exp type) { Run.Find<AugmentToExperience>(1, a => a.expType == type).ChangeToExperience(); }
 
     /// <summary>Plays until the scene loads, keeping the last progress text shown meanwhile.</summary>
@@ -69,11 +64,11 @@ public class PhotoVideoTests
         Run.Menu();
         Run.Find<AugmentToExperience>(2, a => a.expType == Exp.Photo360).ChangeToExperience();
         Assert.StartsWith("Downloaded: ", Progress("360PhotoTeather"));
-        var form = Asked("POST", "/api/v0/data").Last().form;
+        var form = Run.Asked("POST", "/api/v0/data").Last().form;
         Assert.Equal(("android", Data.systemLanguage, "", SystemInfo.deviceUniqueIdentifier, "True"),
             (form["platform"], form["language"], form["detected_marker"], form["device"], form["save_stats"]));
-        Assert.Single(Asked("GET", "/files/beach.unity3d"));
-        Assert.Empty(Asked("GET", "/files/" + Bundle));
+        Assert.Single(Run.Asked("GET", "/files/beach.unity3d"));
+        Assert.Empty(Run.Asked("GET", "/files/" + Bundle));
         Assert.Equal(File.ReadAllBytes(Path.Combine(App.contentFolder, "files", "beach.unity3d")), File.ReadAllBytes(Data.writePath + "beach.unity3d"));
         Assert.Equal("Beach", Data.activePhoto360.mediaName);
         Assert.True(Run.Until(() => Run.Find<PhotoManager>().photoList.Count > 0));
@@ -87,7 +82,7 @@ public class PhotoVideoTests
         string file = Data.writePath + Bundle;
         File.Copy(Path.Combine(App.contentFolder, "files", Bundle), file);
         Assert.True(Goes("360PhotoTeather", () => Choose(Exp.Photo360), 10));
-        Assert.Empty(Asked("GET", "/files/" + Bundle));
+        Assert.Empty(Run.Asked("GET", "/files/" + Bundle));
         Assert.Equal(DateTime.Today.ToUniversalTime().ToString(), PlayerPrefs.GetString(Bundle));
 
         App.server.answers["/api/v0/data"] = "{\"result\":{\"ack\":0,\"status_code\":401,\"error_message\":\"refused\"}}";
@@ -101,7 +96,7 @@ public class PhotoVideoTests
         App.server.answers["/files/" + Bundle] = "not the bundle";
         int teathers = Count("Scene loaded: 360PhotoTeather");
         Assert.True(Goes("MainMenu2", () => Run.Load("PhotoLoading")));
-        Assert.Equal(3, Asked("GET", "/files/" + Bundle).Length);
+        Assert.Equal(3, Run.Asked("GET", "/files/" + Bundle).Length);
         Assert.False(File.Exists(file));
 
         App.server.answers.Clear();
@@ -248,7 +243,7 @@ public class PhotoVideoTests
             Choose(Exp.Video360);
             Assert.StartsWith("Downloaded: ", Progress("video360teather 1"));
             int from = Player.Output.Length;
-            Assert.Single(Asked("GET", "/videos/" + Video));
+            Assert.Single(Run.Asked("GET", "/videos/" + Video));
             Assert.True(File.Exists(Data.writePath + Video));
             Assert.Equal(DateTime.Today.ToUniversalTime().ToString(Data.dateFormat), PlayerPrefs.GetString(Video));
             MediaPlayer mp = Run.Find<MediaPlayer>();
@@ -279,7 +274,7 @@ public class PhotoVideoTests
         Data.activeVideo360 = Run.Find<AugmentToExperience>(1, a => a.expType == Exp.Video360).s360Video;
         File.Copy(Path.Combine(App.contentFolder, "videos", Video), Data.writePath + Video);
         Assert.True(Goes("video360teather 1", () => Run.Load("VideoLoading"), 1));
-        Assert.Empty(Asked("GET", "/videos/" + Video));
+        Assert.Empty(Run.Asked("GET", "/videos/" + Video));
         Assert.Equal(DateTime.Today.ToUniversalTime().ToString(), PlayerPrefs.GetString(Video));
 
         File.Delete(Data.writePath + Video);

@@ -43,5 +43,11 @@ static class Run
 
     public static bool Printed(string text) { return Player.Output.Any(l => l.Contains(text)); }
 
+    /// <summary>The server's requests of that method at that path, in order.</summary>
+    public static ContentServer.Request[] Asked(string method, string path)
+    {
+        lock (App.server.requests) return App.server.requests.Where(r => r.method == method && r.path == path).ToArray();
+    }
+
     public static bool Loaded(string scene) { return Until(() => Printed("Scene loaded: " + scene)); }
 }

@@ -14,8 +14,6 @@ public class StatsBehaviourTests
 {
     const string Online = "/api/v0/dataHotspots", Offline = "/api/v0/dataHotspotsOffline";
 
-    static ContentServer.Request[] Posts(string path) { lock (App.server.requests) return App.server.requests.Where(r => r.path == path).ToArray(); }
-
     static int[] Queue()
     {
         string json = PlayerPrefs.GetString("PendingStats");
@@ -41,7 +39,7 @@ public class StatsBehaviourTests
         data.desiredLanguage = DataController.Language.Spanish;
         Run.Find<StatsHandler>().SendOnlineStats("Harbour", 3, 7);
         Assert.True(Run.Until(() => !Pending()));
-        Dictionary<string, string> form = Posts(Online).Single().form;
+        Dictionary<string, string> form = Run.Asked("POST", Online).Single().form;
         Assert.Equal(("7", "3", "Harbour", "android", "Spanish", "Spain", "true"),
             (form["id_experience"], form["id_hotspot"], form["nombre_hotspot"], form["platform"], form["language"], form["country"], form["save_stats"]));
         DateTime date = DateTime.ParseExact(form["date_access"], data.dateFormat, CultureInfo.InvariantCulture);
@@ -70,7 +68,7 @@ public class StatsBehaviourTests
         App.server.answers.Remove(Offline);
         stats.SendOfflineStats();
         Assert.True(Run.Until(() => !Pending()));
-        Assert.Equal(new[] { 1, 2, 3 }, Sent(Posts(Offline)[1].form["data"]));
+        Assert.Equal(new[] { 1, 2, 3 }, Sent(Run.Asked("POST", Offline)[1].form["data"]));
     }
 
     [Fact]
@@ -92,7 +90,7 @@ public class StatsBehaviourTests
         Run.Start("MainMenu2", folder: folder);
         Assert.True(Run.Until(() => !Pending(), 15));
         Assert.True(Run.Printed("127.0.0.1: Success"));
-        Assert.Equal(new[] { 1, 2, 3 }, Sent(Posts(Offline).Single().form["data"]));
+        Assert.Equal(new[] { 1, 2, 3 }, Sent(Run.Asked("POST", Offline).Single().form["data"]));
     }
 
     [Fact]
@@ -110,7 +108,7 @@ public class StatsBehaviourTests
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Run.Start("MainMenu2", folder: folder);
         Assert.True(Run.Until(() => !Pending(), 15));
-        Assert.Equal(new[] { 22 }, Sent(Posts(Offline).Single().form["data"]));
+        Assert.Equal(new[] { 22 }, Sent(Run.Asked("POST", Offline).Single().form["data"]));
     }
 
     [Fact]
@@ -123,7 +121,7 @@ public class StatsBehaviourTests
         Run.Start("VersionChecker", folder: folder);
         new GameObject("Sender").AddComponent<StatsSender>();
         Assert.True(Run.Until(() => !Pending()));
-        Assert.Equal(new[] { 4 }, Sent(Posts(Offline).Single().form["data"]));
+        Assert.Equal(new[] { 4 }, Sent(Run.Asked("POST", Offline).Single().form["data"]));
         Assert.False(Run.Printed("PingHelper"));
     }
 
