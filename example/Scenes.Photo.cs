@@ -23,6 +23,7 @@ public static partial class Scenes
         sphere.AddComponent<PhotoManager>();
         sphere.AddComponent<DragAndRotate>();
         Go("Loader").AddComponent<LorvitraContentLoading>();
+        Go("StatsSender").AddComponent<StatsSender>();
 
         GameObject ui = Go("UI");
         PhotoUIController photoUi = ui.AddComponent<PhotoUIController>();

@@ -118,8 +118,7 @@ public class StatsBehaviourTests
         Run.Start("MainMenu2", offline: true, folder: folder);
         Visit(4);
         Queued(4);
-        Run.Start("VersionChecker", folder: folder);
-        new GameObject("Sender").AddComponent<StatsSender>();
+        Run.Start("360PhotoTeather", folder: folder);
         Assert.True(Run.Until(() => !Pending()));
         Assert.Equal(new[] { 4 }, Sent(Run.Asked("POST", Offline).Single().form["data"]));
         Assert.False(Run.Printed("PingHelper"));
