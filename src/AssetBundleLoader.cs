@@ -80,9 +80,13 @@ public class AssetBundleLoader : MonoBehaviour
                 GameObject ar_asset = (aBundle.LoadAsset(arModelAsset, typeof(GameObject))) as GameObject;
                 // The model is parented first and its values are set afterwards as local values,
                 // so the saved pose is relative to the marker. Setting it before parenting would
-                // keep world coordinates instead.
+                // keep world coordinates instead. With index -1 no marker is chosen, so the model
+                // stays at the scene root and the saved pose is in world space.
                 GameObject ar_gameObjectModel = Instantiate(ar_asset, Vector3.zero, Quaternion.identity);
-                ar_gameObjectModel.transform.parent = markerList[markerIndex].transform;
+                if (markerIndex != -1)
+                {
+                    ar_gameObjectModel.transform.parent = markerList[markerIndex].transform;
+                }
                 ar_gameObjectModel.transform.localScale = new Vector3(ar_model.scales.x, ar_model.scales.y, ar_model.scales.z);
                 ar_gameObjectModel.transform.localPosition = new Vector3(ar_model.positions.x, ar_model.positions.y, ar_model.positions.z);
                 ar_gameObjectModel.transform.localRotation = new Quaternion(ar_model.rotations.x, ar_model.rotations.y, ar_model.rotations.z, ar_model.rotations.w);

@@ -249,7 +249,7 @@ public class Country : MonoBehaviour
         }
         cGroup.alpha = 0;
         cGroup.interactable = false;
-        cGroup.blocksRaycasts = true;
+        cGroup.blocksRaycasts = false;
         if (onComplete != null) onComplete();
     }
 

@@ -158,7 +158,7 @@ public class CountryManager : MonoBehaviour
         if (Mathf.Abs(content.rect.y) < Mathf.Abs(defRectHeight))
         {
             rectToResize.sizeDelta = new Vector2(rectToResize.sizeDelta.x, content.sizeDelta.y + btnShowAll.GetComponent<RectTransform>().rect.height);
-            countryScroll.vertical = true;
+            countryScroll.vertical = false;
         }
         else if (rectToResize.rect.height != defRectHeight)
         {

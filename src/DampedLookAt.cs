@@ -13,8 +13,8 @@ public class DampedLookAt : MonoBehaviour
 
     private void LateUpdate()
     {
-        transform.position = Camera.main.transform.position + offset;
-        Vector3 desPos = Vector3.Lerp(transform.position, Camera.main.transform.position + offset, Time.deltaTime * damping);
+        Vector3 target = Camera.main.transform.position + offset;
+        Vector3 desPos = Vector3.Lerp(transform.position, target, Time.deltaTime * damping);
         transform.position = desPos;
         transform.LookAt(Camera.main.transform.position);
     }

@@ -60,8 +60,14 @@ public static class FilePos
             bf.Binder = new ModelInfoBinder();
             FileStream file = File.Open(Application.persistentDataPath + "/" + name + ".3dp", FileMode.Open);
 
-            data = (ModelInfo)bf.Deserialize(file);
-            file.Close();
+            try
+            {
+                data = (ModelInfo)bf.Deserialize(file);
+            }
+            finally
+            {
+                file.Close();
+            }
 
         }
         else
@@ -115,8 +121,14 @@ public static class FilePos
             bf.Binder = new ModelInfoBinder();
             FileStream file = File.Open(Application.persistentDataPath + "/" + name + ".3dp", FileMode.Open);
 
-            data = (ARModelInfo)bf.Deserialize(file);
-            file.Close();
+            try
+            {
+                data = (ARModelInfo)bf.Deserialize(file);
+            }
+            finally
+            {
+                file.Close();
+            }
 
         }
         else

@@ -46,5 +46,6 @@ public class LorvitraContentLoading1 : MonoBehaviour {
 
 		// Unload(false) frees the bundle data but keeps the instantiated model alive.
 		www.assetBundle.Unload(false);
+		www.Dispose();
 	}
 }

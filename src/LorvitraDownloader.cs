@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Downloads one fixed bundle into StreamingAssets and calls StartLoadingAsset once the download is
-/// done.
+/// Downloads one fixed bundle into the app's writable data folder (StreamingAssets is read-only
+/// inside the Android package) and calls StartLoadingAsset once the download is done.
 /// </summary>
 public class LorvitraDownloader : MonoBehaviour {
 
@@ -15,7 +15,7 @@ public class LorvitraDownloader : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		completePath = Application.dataPath +"/StreamingAssets/" + "android.unity3d";
+		completePath = Application.persistentDataPath +"/" + "android.unity3d";
 		Debug.Log ("---------------------------------------------------------------------------------");
 		Debug.Log (completePath);
 		sDownloader = new SuperDownloader (urlOrigen, completePath, buffer);
@@ -25,10 +25,11 @@ public class LorvitraDownloader : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		Debug.Log (sDownloader.IsDone);
-		// IsDone stays true, so StartLoadingAsset runs again on every frame after completion.
+		// Stopping the downloader clears IsDone, so StartLoadingAsset runs once after completion.
 		if (sDownloader.IsDone) 
 		{
 			StartLoadingAsset ();
+			sDownloader.Abort ();
 		}
 	}
 

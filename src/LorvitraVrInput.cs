@@ -12,6 +12,7 @@ public class LorvitraVrInput : MonoBehaviour, IGvrGazeResponder
     private float movingTime;
     public float timeToTriggerActions = 0.02f;
     private Image reticleImage;
+    private Coroutine gazeAction;
 
     // Use this for initialization
     private void Start()
@@ -43,20 +44,21 @@ public class LorvitraVrInput : MonoBehaviour, IGvrGazeResponder
     {
         moving = true;
         movingTime = Time.timeSinceLevelLoad;
-        StartCoroutine(ToggleVrModeRoutine());
+        gazeAction = StartCoroutine(ToggleVrModeRoutine());
     }
 
     public void StartBackToScene()
     {
         moving = true;
         movingTime = Time.timeSinceLevelLoad;
-        StartCoroutine(BackToSceneRoutine());
+        gazeAction = StartCoroutine(BackToSceneRoutine());
     }
 
     public void Stop()
     {
         moving = false;
-        // Resets the reticle to full.
+        // The action waiting for the gaze delay is dropped, and the reticle reset to full.
+        if (gazeAction != null) StopCoroutine(gazeAction);
         reticleImage.fillAmount = 1.0f;
     }
     
@@ -76,8 +78,8 @@ public class LorvitraVrInput : MonoBehaviour, IGvrGazeResponder
     private System.Collections.IEnumerator BackToSceneRoutine()
     {
         yield return new WaitForSeconds(timeToTriggerActions);
-        // Going back always loads ArScene_03.
-        StartCoroutine(Singleton<SuperSceneLoader>.Instance.LoadNextScene("ArScene_03"));
+        // Going back loads the scene recorded at Start.
+        StartCoroutine(Singleton<SuperSceneLoader>.Instance.LoadNextScene(previousSceneName));
     }
 
     public void OnGazeEnter() { }

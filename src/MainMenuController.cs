@@ -26,6 +26,6 @@ public class MainMenuController : MonoBehaviour {
 
 	public void LoadArScene()
 	{
-		SceneManager.LoadSceneAsync("ImageRecognition");
+		SceneManager.LoadSceneAsync(arSceneName);
 	}
 }

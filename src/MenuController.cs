@@ -39,6 +39,7 @@ public class MenuController : MonoBehaviour {
         }
         // menuElementList must hold at least one element, otherwise this index throws.
         activeElement = menuElementList[0];
+        SetElementActive(activeElement);
         switch (_menuNumber) {
             case MenuNumber.Menu1:
                 break;

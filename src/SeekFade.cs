@@ -78,7 +78,7 @@ public class SeekFade : MonoBehaviour
     }
 
     /// <summary>
-    /// Fading out leaves interactable and blocksRaycasts on; only alpha drops to 0.
+    /// Once alpha is 0, the hidden controls stop taking taps, as at Start.
     /// </summary>
     IEnumerator FadeOutCanvasRoutine(float fadeTime)
     {
@@ -107,6 +107,8 @@ public class SeekFade : MonoBehaviour
         Debug.Log("3");
 
         cGroup.alpha = 0;
+        cGroup.interactable = false;
+        cGroup.blocksRaycasts = false;
 
         yield break;
     }

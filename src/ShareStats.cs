@@ -14,15 +14,15 @@ public class ShareStats: MonoBehaviour {
         {
             shared.isOn = System.Convert.ToBoolean(PlayerPrefs.GetInt("toggled"));
         }
-        else
+        else if (!Debug.isDebugBuild)
         {
             shared.isOn = false;
         }
-        Singleton<DataController>.Instance.shareStats = !shared.isOn;
+        Singleton<DataController>.Instance.shareStats = shared.isOn;
     }
     public void ShareStatistics ()
    {
-        Singleton<DataController>.Instance.shareStats = !shared.isOn;
+        Singleton<DataController>.Instance.shareStats = shared.isOn;
         PlayerPrefs.SetInt("toggled", (shared.isOn ? 1 : 0));
         PlayerPrefs.Save();
    }

@@ -109,6 +109,7 @@ public class SplashScreenController : MonoBehaviour {
 						WWW www = new WWW(UrlParser(itemList[i].cell_image));
 						yield return www;
 						itemList[i].img = www.texture;
+						www.Dispose();
 					}
 					break;
 				case 2:         //Experiencia 360 video.
@@ -119,6 +120,7 @@ public class SplashScreenController : MonoBehaviour {
 						WWW www = new WWW(UrlParser(itemList[i].cell_image));
 						yield return www;
 						itemList[i].img = www.texture;
+						www.Dispose();
 					}
 					break;
 				case 3:         //Experiencia Streaming.
@@ -129,6 +131,7 @@ public class SplashScreenController : MonoBehaviour {
 						WWW www = new WWW(UrlParser(itemList[i].cell_image));
 						yield return www;
 						itemList[i].img = www.texture;
+						www.Dispose();
 					}
 					break;
 				case 4:         //Experiencia RA.
@@ -139,6 +142,7 @@ public class SplashScreenController : MonoBehaviour {
 						WWW www = new WWW(UrlParser(itemList[i].cell_image));
 						yield return www;
 						itemList[i].img = www.texture;
+						www.Dispose();
 					}
 					break;
 				default:
@@ -155,6 +159,7 @@ public class SplashScreenController : MonoBehaviour {
 			WWW wwwConfig = new WWW (deserializer.configuration.imgUrl);
 			yield return wwwConfig;
 			Singleton<DataController>.Instance.config.augmentImg = wwwConfig.texture;
+			wwwConfig.Dispose();
 		}
 
 		//Obtener fecha de expiración.

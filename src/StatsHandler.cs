@@ -251,10 +251,15 @@ public class StatsHandler : MonoBehaviour
 
             if (CheckAnswer(www.text))
             {
-                // A confirmed send also deletes both stored queue keys.
-                PlayerPrefs.DeleteKey("HasPendingStats");
-                PlayerPrefs.DeleteKey("PendingStats");
-                PlayerPrefs.Save();
+                // A confirmed send shows the server is reachable, so a stored queue is resent, and
+                // its confirmed resend deletes both stored queue keys; with none, they go at once.
+                if (PlayerPrefs.GetInt("HasPendingStats") == 1) SendOfflineStats(PlayerPrefs.GetString("PendingStats"));
+                else
+                {
+                    PlayerPrefs.DeleteKey("HasPendingStats");
+                    PlayerPrefs.DeleteKey("PendingStats");
+                    PlayerPrefs.Save();
+                }
             }
             else
             {

@@ -5,7 +5,7 @@ using System.Collections;
 
 /// <summary>
 /// Switches scenes with special handling for "ArScene_03". After its first load, later visits
-/// re-enable its root objects instead of loading it again.
+/// re-enable its root objects instead of loading it again, while it stays loaded.
 /// </summary>
 public class SuperSceneLoader : Singleton<SuperSceneLoader>
 {
@@ -59,19 +59,21 @@ public class SuperSceneLoader : Singleton<SuperSceneLoader>
         else if (scene != "ArScene_03" && prevScene.name == "ArScene_03")
         {
             FindObjectOfType<Camera>().enabled = true;
-            SceneManager.LoadSceneAsync(scene);
+            // Loaded beside ArScene_03, which stays loaded so that its root objects are hidden
+            // below and shown again on a later visit; the new scene becomes the active one.
+            SceneManager.LoadSceneAsync(scene, LoadSceneMode.Additive);
             nextScene = SceneManager.GetSceneByName(scene);
 
             while (!nextScene.isLoaded)
             {
                 yield return null;
             }
-            
+            SceneManager.SetActiveScene(nextScene);
         }
         else if (scene == "ArScene_03" && prevScene.name != "ArScene_03")
         {
-            //if catchoom scene never was loaded, load it
-            if (!isCatchoomLoaded)
+            //if catchoom scene never was loaded, or a single-mode load has unloaded it since, load it
+            if (!isCatchoomLoaded || !SceneManager.GetSceneByName(scene).isLoaded)
             {
                 Debug.Log("Loading new catchoom scene.");
                 SceneManager.LoadSceneAsync(scene);
@@ -99,6 +101,8 @@ public class SuperSceneLoader : Singleton<SuperSceneLoader>
                 {
                     go.SetActive(true);
                 }
+                // The scene left for it was loaded beside it and goes now.
+                SceneManager.UnloadSceneAsync(prevScene);
 
                 yield return new WaitForEndOfFrame();
             }

@@ -14,12 +14,14 @@ public class TransitionToFullScreen : MonoBehaviour {
     public Image backImage;
 
     VideoController vController;
+    float planeDistance;
 
     void Start ()
     {
         backImage.color = Color.clear;
 
         vController = GetComponent<VideoController>();
+        planeDistance = referenceCanvas.GetComponent<Canvas>().planeDistance;
     }
 
 
@@ -31,8 +33,8 @@ public class TransitionToFullScreen : MonoBehaviour {
         //Texture will approach the camera until it's at the same position as the camera
         yield return new WaitForSeconds(delayStart);
 
-        // The planeDistance is raised by the camera height; this runs again on every call.
-        referenceCanvas.GetComponent<Canvas>().planeDistance += Camera.main.transform.position.y;
+        // The planeDistance is the one at Start raised by the camera height, however often this runs.
+        referenceCanvas.GetComponent<Canvas>().planeDistance = planeDistance + Camera.main.transform.position.y;
 
         // The canvas is reparented to the camera's parent so it stays put when tracking stops.
         videoTextureCanvas.SetParent(Camera.main.gameObject.transform.parent);

@@ -54,8 +54,8 @@ public class VideoDownloader : MonoBehaviour
 		{
 			sDownloader.Update();
 			progressText.text = "Downloaded: " + sDownloader.GetProgressString();
-			// No checksum check runs here. While IsDone stays true, the access update and scene
-			// load repeat on every frame until the scene changes.
+			// No checksum check runs here. Stopping the downloader clears IsDone, so the access
+			// update and scene load run once while the scene loads.
 			if (sDownloader.IsDone)
 			{
 				AssetManager manager = new AssetManager();
@@ -63,6 +63,7 @@ public class VideoDownloader : MonoBehaviour
 				// path uses the default ToString format.
 				manager.UpdateAssetAccess(videoName, System.DateTime.Today.ToUniversalTime().ToString(Singleton<DataController>.Instance.dateFormat));
 				SceneManager.LoadSceneAsync("video360teather 1");
+				sDownloader.Abort();
 			}
 		}
 	}

@@ -155,6 +155,16 @@ public class ArTests
         transition.backImage.color = Color.black;
         transition.MyStopAllRoutines();
         Assert.Equal(Color.clear, transition.backImage.color);
+        Canvas reference = transition.referenceCanvas.GetComponent<Canvas>();
+        float planeDistance = reference.planeDistance;
+        Camera.main.transform.position = new Vector3(0, 2, 0);
+        for (int i = 0; i < 2; i++)
+        {
+            transition.TextureApproachRoutine(0, 0, 640, 360);
+            Player.Play(0.1f);
+            transition.MyStopAllRoutines();
+        }
+        Assert.Equal(planeDistance + 2, reference.planeDistance);
 
         video.myAutoURL = true;
         video.OnCompletePlayback();
@@ -185,6 +195,7 @@ public class ArTests
         Assert.Equal(1, seek.cGroup.alpha);
         Assert.True(Run.Until(() => seek.seekButton.gameObject.activeSelf, 5));
         Assert.True(Run.Until(() => seek.cGroup.alpha == 0, 3));
+        Assert.False(seek.cGroup.interactable || seek.cGroup.blocksRaycasts);
     }
 
     [Fact]
@@ -220,6 +231,16 @@ public class ArTests
         Near(new Vector3(0.5f, 0, 0), model.localPosition);
         Near(new Vector3(0.01f, 0.01f, 0.01f), model.localScale);
         Assert.Equal(new[] { false, true, false }, placer.markerList.Select(m => m.activeSelf));
+
+        PlayerPrefs.SetString("ExpID", "unsaved");
+        LoadModel(5);
+        Assert.True(Run.Until(() => Player.Output.Count(l => l == "Scene loaded: ModelPlacing") == 2, 10));
+        Player.Frame();
+        placer = UnityEngine.Object.FindObjectOfType<AssetBundleLoader>();
+        Assert.Null(Model().parent);
+        Near(new Vector3(0.002f, 0.002f, 0.002f), Model().localScale);
+        Assert.All(placer.markerList, m => Assert.True(m.activeSelf));
+        Assert.False(LoadingContent.aBundleActual);
 
         LoadingContent.videoActual = null;
         File.WriteAllText(Path.Combine(Application.persistentDataPath, "model.mp4"), "video");
@@ -276,8 +297,10 @@ public class ArTests
         Assert.False(Run.Printed("Starting Loading Asset."));
 
         Run.Start("ArMode");
-        string path = Application.dataPath + "/StreamingAssets/android.unity3d";
+        string path = Application.persistentDataPath + "/android.unity3d";
         Assert.True(Run.Until(() => Run.Printed("Starting Loading Asset."), 10));
+        Player.Play(0.2f);
+        Assert.Single(Player.Output, l => l.Contains("Starting Loading Asset."));
         Assert.Equal(File.ReadAllBytes(Path.Combine(App.contentFolder, "files", "model.unity3d")), File.ReadAllBytes(path));
         Assert.NotEmpty(Run.Asked("GET", "/files/model.unity3d"));
     }

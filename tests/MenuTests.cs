@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Vuforia;
 using Xunit;
@@ -89,6 +90,7 @@ public class MenuTests
         Assert.Equal("French", PlayerPrefs.GetString("SelectedLanguage"));
         Assert.Equal((DataController.Country.Switzerland, Lang.French), (Data.selectedCountry, Data.desiredLanguage));
         Assert.True(row.sizeDelta.y <= 81);
+        Assert.False(swiss.GetComponentInChildren<CanvasGroup>().blocksRaycasts);
 
         Run.Find<Country>(1, c => c.name == "Germany").SelectThis();
         manager.ShowAll();
@@ -239,6 +241,7 @@ public class MenuTests
                 Assert.Equal(i == n ? Color.white : carousel.inactiveColor, e.GetComponentInChildren<RawImage>().color);
             }
         }
+        Active(0);
         carousel.PrevElement();
         Active(2);
         carousel.NextElement();
@@ -262,17 +265,17 @@ public class MenuTests
         string folder = Run.NewFolder();
         Run.Menu(folder);
         ShareStats share = Run.Find<ShareStats>();
-        Assert.False(share.shared.isOn);
-        share.shared.isOn = true;
+        Assert.Equal((true, true), (share.shared.isOn, Data.shareStats));
+        share.shared.isOn = false;
         share.ShareStatistics();
-        Assert.Equal((1, false), (PlayerPrefs.GetInt("toggled"), Data.shareStats));
+        Assert.Equal((0, false), (PlayerPrefs.GetInt("toggled"), Data.shareStats));
 
         Run.Start("MainMenu2", folder: folder);
         share = Run.Find<ShareStats>();
-        Assert.Equal((true, false), (share.shared.isOn, Data.shareStats));
-        share.shared.isOn = false;
+        Assert.Equal((false, false), (share.shared.isOn, Data.shareStats));
+        share.shared.isOn = true;
         share.ShareStatistics();
-        Assert.Equal((0, true), (PlayerPrefs.GetInt("toggled"), Data.shareStats));
+        Assert.Equal((1, true), (PlayerPrefs.GetInt("toggled"), Data.shareStats));
     }
 
     [Fact]
@@ -374,5 +377,18 @@ public class MenuTests
         Run.Find<scr_Buttons>().changeScene(3);
         Player.Frame();
         Assert.Equal(3, Count("Scene loaded: MainMenu2"));
+
+        loader.StartCoroutine(loader.LoadNextScene("ArScene_03", () => called++));
+        Assert.True(Run.Until(() => called == 3, 10));
+        loader.StartCoroutine(loader.LoadNextScene("MainMenu2", () => called++));
+        Assert.True(Run.Until(() => called == 4, 10));
+        Scene ar = SceneManager.GetSceneByName("ArScene_03");
+        Assert.Equal(new[] { "CraftARSDK" }, ar.GetRootGameObjects().Where(go => go.activeSelf).Select(go => go.name));
+        loader.StartCoroutine(loader.LoadNextScene("ArScene_03", () => called++));
+        Assert.True(Run.Until(() => called == 5, 10));
+        Assert.Equal(1, Count("Scene loaded: ArScene_03"));
+        Assert.False(SceneManager.GetSceneByName("MainMenu2").isLoaded);
+        Assert.All(ar.GetRootGameObjects(), go => Assert.True(go.activeSelf));
+        Assert.True(UnityEngine.Object.FindObjectOfType<Canvas>().enabled);
     }
 }

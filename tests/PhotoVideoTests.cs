@@ -184,7 +184,7 @@ public class PhotoVideoTests
         Player.Play(0.2f);
         Assert.Equal(Mode.Gyroscope, teather.videoMode);
         Assert.True(Run.Until(() => teather.videoMode == Mode.Cardboard, 3));
-        Assert.True(Goes("ArScene_03", input.StartBackToScene));
+        Assert.True(Goes("MainMenu2", input.StartBackToScene));
 
         Data.lastScene = "VersionChecker";
         Run.Load("360PhotoTeather");

@@ -44,6 +44,14 @@ public class StatsBehaviourTests
             (form["id_experience"], form["id_hotspot"], form["nombre_hotspot"], form["platform"], form["language"], form["country"], form["save_stats"]));
         DateTime date = DateTime.ParseExact(form["date_access"], data.dateFormat, CultureInfo.InvariantCulture);
         Assert.True(Math.Abs((DateTime.Now - date).TotalMinutes) < 2);
+
+        Application.internetReachability = NetworkReachability.NotReachable;
+        Visit(5);
+        Queued(5);
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        Visit(6);
+        Assert.True(Run.Until(() => !Pending()));
+        Assert.Equal(new[] { 5 }, Sent(Run.Asked("POST", Offline).Single().form["data"]));
     }
 
     [Fact]
@@ -69,6 +77,9 @@ public class StatsBehaviourTests
         stats.SendOfflineStats();
         Assert.True(Run.Until(() => !Pending()));
         Assert.Equal(new[] { 1, 2, 3 }, Sent(Run.Asked("POST", Offline)[1].form["data"]));
+        App.server.answers[Online] = "";
+        Visit(4);
+        Queued(4);
     }
 
     [Fact]
@@ -251,8 +262,8 @@ public class StatsBehaviourTests
         cam.position = new Vector3(1, 0, 0);
         Player.Frame();
         Assert.Equal(210f, copy.transform.eulerAngles.y, 0.01f);
-        Assert.Equal(new Vector3(1, 0, 5), look.transform.position);
-        Assert.True(Vector3.Distance(look.transform.forward, new Vector3(0, 0, -1)) < 0.01f);
+        Assert.Equal(Time.deltaTime, look.transform.position.x, 0.001f);
+        Assert.True(Vector3.Distance(look.transform.forward, (cam.position - look.transform.position).normalized) < 0.01f);
         cam.rotation = Quaternion.Euler(60, 90, 0);
         Player.Frame();
         Assert.Equal(210f, copy.transform.eulerAngles.y, 0.01f);
@@ -308,9 +319,15 @@ public class StatsBehaviourTests
         string[] asked = { "android.permission.CAMERA", "android.permission.RECORD_AUDIO", "android.permission.STORAGE" };
         var callback = new PermissionCallbackAsync(asked, (p, states) => calls.Add((Environment.CurrentManagedThreadId, Player.frameCount, states)));
         int arrived = Player.frameCount;
-        var device = new Thread(() => { callback.OnPermissionResult("12"); callback.OnPermissionResult("12"); });
-        device.Start();
-        device.Join();
+        void Device(Action answer)
+        {
+            Exception error = null;
+            var device = new Thread(() => { try { answer(); } catch (Exception e) { error = e; } });
+            device.Start();
+            device.Join();
+            Assert.Null(error);
+        }
+        Device(() => { callback.OnPermissionResult("12"); callback.OnPermissionResult("12"); });
         Assert.Empty(calls);
         Player.Play(0.2f);
         Assert.Single(calls);
@@ -321,9 +338,7 @@ public class StatsBehaviourTests
         UnityEngine.Object.Destroy(Run.Named("MainThreadDispatcher"));
         Player.Frame();
         var again = new PermissionCallbackAsync(asked, (p, states) => calls.Add((Environment.CurrentManagedThreadId, Player.frameCount, states)));
-        device = new Thread(() => again.OnPermissionResult("0"));
-        device.Start();
-        device.Join();
+        Device(() => again.OnPermissionResult("0"));
         Assert.True(Run.Until(() => calls.Count == 2, 5));
         Assert.Equal(mainThread, calls[1].thread);
         Assert.True(Run.Named("MainThreadDispatcher"));

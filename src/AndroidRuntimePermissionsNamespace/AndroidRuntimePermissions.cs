@@ -46,6 +46,9 @@ namespace AndroidRuntimePermissionsNamespace // Wrapped in a namespace to preven
 
 			this.permissions = permissions;
 			this.callback = callback;
+
+			// Made here, on the main thread: the result arrives on another thread, where no object can be made
+			MainThreadDispatcher.Initialize();
 		}
 
 		public void OnPermissionResult( string result )
@@ -71,6 +74,7 @@ namespace AndroidRuntimePermissionsNamespace // Wrapped in a namespace to preven
 	public class MainThreadDispatcher : MonoBehaviour
 	{
 		private static MainThreadDispatcher m_instance;
+		private static readonly List<Action> pending = new List<Action>(); // Handed over from other threads, started in Update
 		private static MainThreadDispatcher Instance
 		{
 			get
@@ -88,13 +92,31 @@ namespace AndroidRuntimePermissionsNamespace // Wrapped in a namespace to preven
 			}
 		}
 
+		// Makes the dispatcher, if there is none, on the calling thread, which must be the main one; Update hands the actions over
+		public static void Initialize()
+		{
+			Instance.enabled = true;
+		}
+
 		// Executes given function on the main thread
 		public static void ExecuteOnMainThread( Action functionToExecute )
 		{
 			// No need to queue actions if there is no action to begin with
 			if( functionToExecute != null )
 			{
-				Instance.StartCoroutine( ExecuteOnMainThreadCoroutine( functionToExecute ) );
+				lock( pending )
+				{
+					pending.Add( functionToExecute );
+				}
+			}
+		}
+
+		private void Update()
+		{
+			lock( pending )
+			{
+				pending.ForEach( action => StartCoroutine( ExecuteOnMainThreadCoroutine( action ) ) );
+				pending.Clear();
 			}
 		}
 

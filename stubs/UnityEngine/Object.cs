@@ -87,6 +87,7 @@ namespace UnityEngine
 
         public GameObject(string name, params Type[] components)
         {
+            Player.OnMainThread("Internal_CreateGameObject");
             this.name = name;
             lock (Player.sync)
             {
@@ -225,6 +226,8 @@ namespace UnityEngine
         // Only routines started by name can be stopped by name; the scripts start every routine
         // from an IEnumerator, so this finds none, as the engine does.
         public void StopCoroutine(string methodName) { }
+
+        public void StopCoroutine(Coroutine routine) { Player.StopCoroutine(routine); }
 
         public void StopAllCoroutines() { Player.StopCoroutines(this); }
     }

@@ -61,6 +61,7 @@ namespace UnityEngine
         static readonly Stopwatch clock = Stopwatch.StartNew();
         static readonly List<string> output = new List<string>();
         static List<Component> deferred;
+        static Thread mainThread;
         static double lastFrame;
         static bool inEndOfFrame;
 
@@ -88,6 +89,7 @@ namespace UnityEngine
         {
             lock (sync)
             {
+                mainThread = Thread.CurrentThread;
                 foreach (GameObject go in SceneManager.AllRoots().ToList()) DestroyNow(go);
                 coroutines.Clear();
                 toDestroy.Clear();
@@ -314,8 +316,15 @@ namespace UnityEngine
             return SceneManager.AllRoots().SelectMany(r => r.transform.GetComponentsInChildren<Component>(false)).OfType<T>();
         }
 
+        /// <summary>The engine's scripting calls throw off the thread that plays the frames.</summary>
+        internal static void OnMainThread(string call)
+        {
+            if (mainThread != null && Thread.CurrentThread != mainThread) throw new InvalidOperationException(call + " can only be called from the main thread.");
+        }
+
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
+            OnMainThread("StartCoroutine");
             lock (sync)
             {
                 var c = new Coroutine(owner, routine);
@@ -323,6 +332,13 @@ namespace UnityEngine
                 Resume(c);
                 return c;
             }
+        }
+
+        internal static void StopCoroutine(Coroutine routine)
+        {
+            if (routine == null) return;
+            routine.finished = true;
+            coroutines.Remove(routine);
         }
 
         internal static void StopCoroutines(MonoBehaviour owner)

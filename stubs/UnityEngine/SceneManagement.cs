@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's scene manager: the host registers each scene by name, in build
 // order, as a method that builds its objects; a load replaces every object but those kept across
-// loads, at the start of the next frame.
+// loads, at the start of the next frame. An additive load keeps the loaded scenes and the active one.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,12 +38,16 @@ namespace UnityEngine.SceneManagement
         }
     }
 
+    public enum LoadSceneMode { Single, Additive }
+
     public static class SceneManager
     {
         static readonly List<KeyValuePair<string, Action>> buildOrder = new List<KeyValuePair<string, Action>>();
         static readonly SceneData kept = new SceneData { name = "DontDestroyOnLoad", loaded = true };
         static SceneData active = new SceneData { loaded = true };
+        static readonly List<SceneData> loaded = new List<SceneData> { active };
         static SceneData pending;
+        static bool pendingAdditive;
         static AsyncOperation pendingOperation;
         static int handles = 1;
 
@@ -57,7 +61,8 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetSceneByName(string name)
         {
-            if (active.name == name) return new Scene { data = active };
+            SceneData found = loaded.Find(s => s.name == name);
+            if (found != null) return new Scene { data = found };
             if (pending != null && pending.name == name) return new Scene { data = pending };
             return new Scene();
         }
@@ -69,6 +74,31 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             return Request(buildOrder.FindIndex(s => s.Key == sceneName), "'" + sceneName + "'");
+        }
+
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        {
+            AsyncOperation operation = LoadSceneAsync(sceneName);
+            pendingAdditive = mode == LoadSceneMode.Additive;
+            return operation;
+        }
+
+        public static bool SetActiveScene(Scene scene)
+        {
+            if (!scene.isLoaded) return false;
+            active = scene.data;
+            return true;
+        }
+
+        /// <summary>Its objects go at once and are destroyed at the end of the frame.</summary>
+        public static AsyncOperation UnloadSceneAsync(Scene scene)
+        {
+            if (!scene.isLoaded || loaded.Count == 1) return null;
+            foreach (GameObject go in scene.data.roots) Object.Destroy(go);
+            scene.data.loaded = false;
+            loaded.Remove(scene.data);
+            if (active == scene.data) active = loaded[0];
+            return new AsyncOperation { isDone = true };
         }
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
@@ -84,6 +114,7 @@ namespace UnityEngine.SceneManagement
                 return null;
             }
             pending = new SceneData { handle = ++handles, name = buildOrder[index].Key, buildIndex = index };
+            pendingAdditive = false;
             pendingOperation = new AsyncOperation();
             return pendingOperation;
         }
@@ -94,12 +125,20 @@ namespace UnityEngine.SceneManagement
             SceneData next = pending;
             AsyncOperation operation = pendingOperation;
             pending = null;
-            foreach (GameObject go in active.roots.ToList()) Player.DestroyNow(go);
-            active.loaded = false;
+            SceneData previous = active;
+            if (!pendingAdditive)
+            {
+                foreach (SceneData scene in loaded) foreach (GameObject go in scene.roots.ToList()) Player.DestroyNow(go);
+                loaded.ForEach(s => s.loaded = false);
+                loaded.Clear();
+                previous = next;
+            }
             active = next;
+            loaded.Add(next);
             Time.LevelLoaded();
             Player.Build(buildOrder[next.buildIndex].Value);
             next.loaded = true;
+            active = previous;
             operation.isDone = true;
             Player.Print("Scene loaded: " + next.name);
         }
@@ -115,11 +154,13 @@ namespace UnityEngine.SceneManagement
             (root.scene = kept).roots.Add(root);
         }
 
-        internal static IEnumerable<GameObject> AllRoots() { return active.roots.Concat(kept.roots).ToList(); }
+        internal static IEnumerable<GameObject> AllRoots() { return loaded.SelectMany(s => s.roots).Concat(kept.roots).ToList(); }
 
         internal static void Clear()
         {
             active = new SceneData { loaded = true };
+            loaded.Clear();
+            loaded.Add(active);
             kept.roots.Clear();
             pending = null;
             buildOrder.Clear();
