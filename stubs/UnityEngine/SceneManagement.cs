@@ -125,20 +125,23 @@ namespace UnityEngine.SceneManagement
             SceneData next = pending;
             AsyncOperation operation = pendingOperation;
             pending = null;
-            SceneData previous = active;
+            // An additive load leaves the active scene as it was; a single load makes the new one active.
+            SceneData activeAfter = pendingAdditive ? active : next;
             if (!pendingAdditive)
             {
-                foreach (SceneData scene in loaded) foreach (GameObject go in scene.roots.ToList()) Player.DestroyNow(go);
-                loaded.ForEach(s => s.loaded = false);
+                foreach (SceneData scene in loaded)
+                {
+                    foreach (GameObject go in scene.roots.ToList()) Player.DestroyNow(go);
+                    scene.loaded = false;
+                }
                 loaded.Clear();
-                previous = next;
             }
             active = next;
             loaded.Add(next);
             Time.LevelLoaded();
             Player.Build(buildOrder[next.buildIndex].Value);
             next.loaded = true;
-            active = previous;
+            active = activeAfter;
             operation.isDone = true;
             Player.Print("Scene loaded: " + next.name);
         }
