@@ -15,7 +15,7 @@ public class PhotoDownloader : MonoBehaviour
 	public string url = "https://api.example/api/v0/data";
 	string pathDestino;
 	byte[] buffer = new byte[4096];
-    private int entos = 2;
+    private int retriesLeft = 2;
     private bool flag;
 	string md5;
 	string completePath;
@@ -183,7 +183,7 @@ public class PhotoDownloader : MonoBehaviour
                 {
 					Debug.Log("Md-5 Erroneo.");
 					File.Delete(completePath);
-					if (entos <= 0)
+					if (retriesLeft <= 0)
 					{
 						sDownloader.Abort();
 						AssetManager manager = new AssetManager();
@@ -193,7 +193,7 @@ public class PhotoDownloader : MonoBehaviour
 						return;
 					}
 					sDownloader.StartDownload();
-					entos--;
+					retriesLeft--;
 				}
 				else
                 {

@@ -69,13 +69,13 @@ public class PhotoTeatherController : SceneController
             }
         }
 
-        var findHofSportManagers = FindObjectsOfType<HotSpotManager>();
-        Debug.Log(findHofSportManagers.Length);
+        var hotSpotManagers = FindObjectsOfType<HotSpotManager>();
+        Debug.Log(hotSpotManagers.Length);
         // Cleared first so a second Start on the same object does not list the hotspots twice.
         hotSpotList.Clear();
-        for (int i = 0; i < findHofSportManagers.Length; i++)
+        for (int i = 0; i < hotSpotManagers.Length; i++)
         {
-            hotSpotList.Add(findHofSportManagers[i]);
+            hotSpotList.Add(hotSpotManagers[i]);
         }
 
         //Once the photo is initiated, we start preparing the UI

@@ -4,9 +4,9 @@ using UnityEngine;
 /// A persistent copy keeps the first instance across loads and destroys later duplicates. A
 /// non-persistent copy overwrites instance.
 /// </summary>
-public class SingletonGO<Instance> : MonoBehaviour where Instance : SingletonGO<Instance>
+public class SingletonGO<T> : MonoBehaviour where T : SingletonGO<T>
 {
-    public static Instance instance;
+    public static T instance;
     public bool isPersistant;
 
     public virtual void Awake()
@@ -14,7 +14,7 @@ public class SingletonGO<Instance> : MonoBehaviour where Instance : SingletonGO<
         if (isPersistant)
         {
             if (!instance)
-                instance = this as Instance;
+                instance = this as T;
             else
             {
                 DestroyObject(gameObject);
@@ -23,6 +23,6 @@ public class SingletonGO<Instance> : MonoBehaviour where Instance : SingletonGO<
             DontDestroyOnLoad(gameObject);
         }
         else
-            instance = this as Instance;
+            instance = this as T;
     }
 }

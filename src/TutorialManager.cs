@@ -54,21 +54,21 @@ public class TutorialManager : MonoBehaviour
     {
         // A missing key is created as 0 and saved, so the first call returns false and the key
         // exists afterwards.
-        bool aux = false;
+        bool shown = false;
 
         if (PlayerPrefs.HasKey("TutorialShown"))
         {
             // Any nonzero stored value counts as shown.
-            aux = PlayerPrefs.GetInt("TutorialShown") == 0 ? false : true;
+            shown = PlayerPrefs.GetInt("TutorialShown") != 0;
         }
         else
         {
             PlayerPrefs.SetInt("TutorialShown", 0);
-            aux = false;
+            shown = false;
         }
         PlayerPrefs.Save();
 
-        return aux;
+        return shown;
     }
 
     /// <summary>

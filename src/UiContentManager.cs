@@ -41,7 +41,7 @@ public class UiContentManager : MonoBehaviour
     {
         if (!String.IsNullOrEmpty(experienceName))
         {
-            ExtraContentIn360 dummyContent = null;
+            ExtraContentIn360 matchingContent = null;
 
             // The whole list is scanned with no early exit, so with duplicate names the last match
             // wins.
@@ -53,12 +53,12 @@ public class UiContentManager : MonoBehaviour
                         Debug.Log("From UiContentManager.CheckExtraContent -> Coincidencia encontrada: " + experienceName);
                     }
                         
-                    dummyContent = x;
+                    matchingContent = x;
                 }
             });
 
             // A null return is normal and only logged in debug builds.
-            if (dummyContent == null)
+            if (matchingContent == null)
             {
                 if (Debug.isDebugBuild)
                 {
@@ -66,7 +66,7 @@ public class UiContentManager : MonoBehaviour
                 }
             }
 
-            return dummyContent;
+            return matchingContent;
         }
         else
         {
