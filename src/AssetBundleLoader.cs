@@ -39,7 +39,7 @@ public class AssetBundleLoader : MonoBehaviour
                 Debug.Log("Pos: " + vPos.x + " , " + vPos.y + " , " + vPos.z);
                 Debug.Log("Rot: " + qRot.x + " , " + qRot.y + " , " + qRot.z);
                 Debug.Log("Scale: " + model.scales.x + " , " + model.scales.y + " , " + model.scales.z);
-                GameObject asset = (aBundle.LoadAsset(ModelAsset, typeof(GameObject))) as GameObject;
+                GameObject asset = aBundle.LoadAsset(ModelAsset, typeof(GameObject)) as GameObject;
                 GameObject gameObjectModel = Instantiate(asset, vPos, qRot);
                 gameObjectModel.transform.localScale = new Vector3(model.scales.x, model.scales.y, model.scales.z);
 
@@ -77,7 +77,7 @@ public class AssetBundleLoader : MonoBehaviour
              
 
                 // Load Model
-                GameObject ar_asset = (aBundle.LoadAsset(arModelAsset, typeof(GameObject))) as GameObject;
+                GameObject ar_asset = aBundle.LoadAsset(arModelAsset, typeof(GameObject)) as GameObject;
                 // The model is parented first and its values are set afterwards as local values,
                 // so the saved pose is relative to the marker. Setting it before parenting would
                 // keep world coordinates instead. With index -1 no marker is chosen, so the model

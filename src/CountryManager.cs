@@ -328,7 +328,7 @@ public class CountryManager : MonoBehaviour
     IEnumerator CrossFade(CanvasGroup cGroup, float alphaTarget, float speed)
     {
         // Direction is chosen before clamping, so the fade moves toward the clamped target.
-        bool upwards = alphaTarget > cGroup.alpha ? true : false;
+        bool upwards = alphaTarget > cGroup.alpha;
         alphaTarget  = Mathf.Clamp01(alphaTarget);
         if (upwards)
         {

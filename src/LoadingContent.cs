@@ -53,7 +53,6 @@ public class LoadingContent : MonoBehaviour
 
         // Time for the loading screen to be shown
         yield return new WaitForSeconds(2f);
-        AsyncOperation async = SceneManager.LoadSceneAsync(sceneNum);
-        yield return async;
+        yield return SceneManager.LoadSceneAsync(sceneNum);
     }
 }

@@ -38,7 +38,7 @@ public class LorvitraContentLoading1 : MonoBehaviour {
 		aBundleActual = www.assetBundle;
 
 		GameObject model = www.assetBundle.LoadAsset("Model", typeof(GameObject)) as GameObject;
-		GameObject obj = Instantiate(model, Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject obj = Instantiate(model, Vector3.zero, Quaternion.identity);
 
 		// Uniform scale of 0.008 passed to the controller as the object's starting scale.
 		Vector3 initScale = new Vector3(0.008f, 0.008f, 0.008f);

@@ -9,7 +9,6 @@ public class MarkerFlipper : MonoBehaviour {
         // This needs a Canvas below this object. Its content is turned -90 degrees on X and 180
         // degrees on Y.
         RectTransform rt = GetComponentInChildren<Canvas>().GetComponent<RectTransform>();
-        Vector3 v3 = new Vector3(-90, 180, rt.localRotation.eulerAngles.z);
-        rt.localRotation = Quaternion.Euler(v3);
+        rt.localRotation = Quaternion.Euler(new Vector3(-90, 180, rt.localRotation.eulerAngles.z));
     }
 }

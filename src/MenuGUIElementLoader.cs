@@ -110,11 +110,10 @@ public class MenuGUIElementLoader : MonoBehaviour {
 				arObject.Find("Image/HasContent").gameObject.SetActive(false);
 				arObject.Find("Image/SeeTogether").gameObject.SetActive(true);
 			}
-			arObject.GetComponentInChildren<Image>().sprite = Sprite.Create(itemList[i].img, new Rect(0, 0, itemList[i].img.width, itemList[i].img.height), new Vector2(0.5f, 0.5f)); ;
+			arObject.GetComponentInChildren<Image>().sprite = Sprite.Create(itemList[i].img, new Rect(0, 0, itemList[i].img.width, itemList[i].img.height), new Vector2(0.5f, 0.5f));
 			totalHeigth -= arObject.rect.height + itemSpacing;
 		}
 		//Dimensiones del panel scrolleable
-		Vector2 resize = new Vector2(scrollContainer.rect.width, -1 * totalHeigth);
-		scrollContainer.sizeDelta = resize;
+		scrollContainer.sizeDelta = new Vector2(scrollContainer.rect.width, -1 * totalHeigth);
 	}
 }

@@ -115,7 +115,7 @@ public class MpEvents : MonoBehaviour
 
             case RenderHeads.Media.AVProVideo.MediaPlayerEvent.EventType.Stalled: Debug.Log("From MP Event: -> Streaming interrupted"); break;
 
-            case RenderHeads.Media.AVProVideo.MediaPlayerEvent.EventType.Unstalled: Debug.Log("From MP Event: " + eventType.ToString() + ". Streaming continued"); break;
+            case RenderHeads.Media.AVProVideo.MediaPlayerEvent.EventType.Unstalled: Debug.Log("From MP Event: " + eventType + ". Streaming continued"); break;
 
             case RenderHeads.Media.AVProVideo.MediaPlayerEvent.EventType.SubtitleChange: Debug.Log("From MP Event -> Subtitle changed"); break;
 
@@ -135,7 +135,7 @@ public class MpEvents : MonoBehaviour
             default:
                 {
                     // Any other event type is only logged.
-                    Debug.Log("Unknown event: " + eventType.ToString());
+                    Debug.Log("Unknown event: " + eventType);
                     break;
                 }
         }

@@ -16,8 +16,7 @@ public class NewMenuController : MonoBehaviour
         Singleton<DataController>.Instance.deviceType = "android";
         Singleton<DataController>.Instance.daysToDie = PlayerPrefs.GetInt("expirationLapse");
         //Descarga assets.
-        AssetManager assetManagerController = new AssetManager();
-        assetManagerController.CheckForAssets();
+        new AssetManager().CheckForAssets();
         QualitySettings.antiAliasing = 0;
     }
 }

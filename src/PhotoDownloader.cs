@@ -52,7 +52,7 @@ public class PhotoDownloader : MonoBehaviour
 		}
 		catch (Exception e)
 		{
-			Debug.Log(e.Message.ToString());
+			Debug.Log(e.Message);
 			return;
 		}
 			
@@ -63,8 +63,7 @@ public class PhotoDownloader : MonoBehaviour
 		PlayerPrefs.SetInt("expirationLapse", deserializer.configuration.cache_expiration_lapse);
 		PlayerPrefs.Save();
 
-		List<ExpList> eList = new List<ExpList>();
-		eList = deserializer.experiences;
+		List<ExpList> eList = deserializer.experiences;
 		Debug.Log(eList[0].type);
 		sPhoto = new Serialized360Photo(eList[0]);
 		Singleton<DataController>.Instance.activePhoto360 = sPhoto;
@@ -82,15 +81,12 @@ public class PhotoDownloader : MonoBehaviour
 		form.AddField( "username", "admin" );
 		form.AddField( "password", "YOUR_PASSWORD");
 		form.AddField("platform", Singleton<DataController>.Instance.deviceType);
-		form.AddField("language", Singleton<DataController>.Instance.systemLanguage.ToString());
+		form.AddField("language", Singleton<DataController>.Instance.systemLanguage);
 		form.AddField( "detected_marker", Singleton<DataController>.Instance.activePhoto360.marker_name );
 		form.AddField( "device", Singleton<DataController>.Instance.uniqueId );
 		form.AddField( "save_stats", Singleton<DataController>.Instance.shareStats.ToString());
 
-		byte[]rawData = form.data;
-
-
-		WWW www = new WWW(url, rawData);
+		WWW www = new WWW(url, form.data);
 		yield return www;
 
 		if (www.error != null)
@@ -119,7 +115,7 @@ public class PhotoDownloader : MonoBehaviour
 		}
 		catch (Exception e)
 		{
-			Debug.Log(e.Message.ToString());
+			Debug.Log(e.Message);
 
 			//REDIRECCIONAMOS AL MENÚ PRINCIPAL
 			StartCoroutine( Singleton<SuperSceneLoader>.Instance.LoadNextScene("MainMenu2"));
@@ -132,8 +128,7 @@ public class PhotoDownloader : MonoBehaviour
 		PlayerPrefs.SetInt("expirationLapse", deserializer.configuration.cache_expiration_lapse);
 		PlayerPrefs.Save();
 
-		List<ExpList> eList = new List<ExpList>();
-		eList = deserializer.experiences;
+		List<ExpList> eList = deserializer.experiences;
 		sPhoto = new Serialized360Photo(eList.Find(e => e.name == Singleton<DataController>.Instance.activePhoto360.mediaName));
 		Singleton<DataController>.Instance.activePhoto360 = sPhoto;
 
@@ -151,8 +146,7 @@ public class PhotoDownloader : MonoBehaviour
 		if (File.Exists(completePath))
 		{
 			Debug.Log("El archivo esta decargado.");
-			AssetManager manager = new AssetManager();
-			manager.UpdateAssetAccess(assetName, System.DateTime.Today.ToUniversalTime().ToString());
+			new AssetManager().UpdateAssetAccess(assetName, System.DateTime.Today.ToUniversalTime().ToString());
 			progressText.text = string.Empty;
             StartCoroutine(Singleton<SuperSceneLoader>.Instance.LoadNextScene("360PhotoTeather"));
 
@@ -186,8 +180,7 @@ public class PhotoDownloader : MonoBehaviour
 					if (retriesLeft <= 0)
 					{
 						sDownloader.Abort();
-						AssetManager manager = new AssetManager();
-						manager.UpdateAssetAccess(assetName, System.DateTime.Today.ToUniversalTime().ToString());
+						new AssetManager().UpdateAssetAccess(assetName, System.DateTime.Today.ToUniversalTime().ToString());
 
 						StartCoroutine(Singleton<SuperSceneLoader>.Instance.LoadNextScene("MainMenu2"));
 						return;

@@ -88,7 +88,7 @@ public class Serialized3D
 		objName = Path.GetFileName(myUri.ToString());
 
 		System.Uri myUri1 = new System.Uri(media3dp);
-		posName = Path.GetFileName(media3dp.ToString());
+		posName = Path.GetFileName(media3dp);
 	}
 }
 
@@ -196,8 +196,7 @@ public class SerializedLinkToWeb
 		int j = 0;
 		for (int i = 0; i < eList.content.Length; i += 2)
 		{
-			LinkList aLink = new LinkList();
-			linkList.Add(aLink);
+			linkList.Add(new LinkList());
 			linkList[j].linkToUrl = eList.content[i];
 			try
 			{

@@ -52,9 +52,8 @@ public class SplashScreenController : MonoBehaviour {
 			form.AddField("username", "admin");
 			form.AddField("password", "PASSWORD_PLACEHOLDER");
 			form.AddField("platform", Singleton<DataController>.Instance.deviceType);
-			form.AddField("language", Singleton<DataController>.Instance.systemLanguage.ToString());
-			byte[] rawData = form.data;
-			WWW www = new WWW(url, rawData);
+			form.AddField("language", Singleton<DataController>.Instance.systemLanguage);
+			WWW www = new WWW(url, form.data);
 			yield return www;
 			Debug.Log(www.text);
 			if (www.error == null)
@@ -75,18 +74,17 @@ public class SplashScreenController : MonoBehaviour {
 				}
 				catch (System.Exception e)
 				{
-					Debug.Log(e.Message.ToString());
+					Debug.Log(e.Message);
 					deserializer = JsonUtility.FromJson<SerializedItemList>(jsonString);
 				}
 			}
 			else
 			{
-				Debug.Log("WWW error: " + www.error.ToString());
+				Debug.Log("WWW error: " + www.error);
 				deserializer = JsonUtility.FromJson<SerializedItemList>(jsonString);
 			}
 		}
-		List<ExpList> itemList = new List<ExpList>();
-		itemList = deserializer.experiences;
+		List<ExpList> itemList = deserializer.experiences;
 		Singleton<DataController>.Instance.expList = deserializer.experiences;
 		for (int i = 0; i <= itemList.Count - 1; i++)
 		{
@@ -176,8 +174,7 @@ public class SplashScreenController : MonoBehaviour {
 		}
 
 		//Descarga de  assets.
-		AssetManager assetManagerController = new AssetManager();
-		assetManagerController.CheckForAssets();
+		new AssetManager().CheckForAssets();
 		
         yield return new WaitForSeconds(waitTime);
 		fade.FadeToColor(LoadMainScene);
@@ -210,7 +207,6 @@ public class SplashScreenController : MonoBehaviour {
 
 	string UrlParser(string url)
 	{
-		string rResult = url.Replace(@"\\", "/").Replace(@"\", "/");
-		return rResult;
+		return url.Replace(@"\\", "/").Replace(@"\", "/");
 	}
 }

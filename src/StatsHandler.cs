@@ -76,7 +76,7 @@ public class StatsHandler : MonoBehaviour
 
                     default:
                         if (Debug.isDebugBuild)
-                            Debug.LogWarning("From StatsHandler.Start -> Estado del ping no reconocido: "+ping.status.ToString());
+                            Debug.LogWarning("From StatsHandler.Start -> Estado del ping no reconocido: "+ping.status);
                         break;
                 }
             }
@@ -193,8 +193,7 @@ public class StatsHandler : MonoBehaviour
         }
         catch (Exception e)
         {
-            string bug = "From StatsHandler.CheckAnswer -> Error al deserializar el Json enviado desde el server.\n" + e.Message;
-            Debug.LogWarning(bug);
+            Debug.LogWarning("From StatsHandler.CheckAnswer -> Error al deserializar el Json enviado desde el server.\n" + e.Message);
         }
         return false;
     }
@@ -220,8 +219,6 @@ public class StatsHandler : MonoBehaviour
         form.AddField("id_device", "developer");
         form.AddField("save_stats", Singleton<DataController>.Instance.shareStats.ToString().ToLower());
 
-        byte[] rawData = form.data;
-
         if (Debug.isDebugBuild)
         {
             Debug.Log("========================================" +
@@ -239,7 +236,7 @@ public class StatsHandler : MonoBehaviour
                     "\n========================================");
         }
 
-        WWW www = new WWW(Singleton<DataController>.Instance.urlStatsOnline, rawData);
+        WWW www = new WWW(Singleton<DataController>.Instance.urlStatsOnline, form.data);
         yield return www;
 
         // A null error only means the request completed; the answer body still has to be accepted
@@ -270,7 +267,7 @@ public class StatsHandler : MonoBehaviour
         }
         else
         {
-            Debug.LogWarning("From StatsHandler.SendOnlineStats -> Error en WWW: " + www.error.ToString());
+            Debug.LogWarning("From StatsHandler.SendOnlineStats -> Error en WWW: " + www.error);
             AddOfflineStats(hotSpotName, hotSpotId, expId);
         }
 
@@ -301,8 +298,6 @@ public class StatsHandler : MonoBehaviour
         form.AddField("data", jsonToSend);
         form.AddField("save_stats", Singleton<DataController>.Instance.shareStats.ToString().ToLower());
 
-        byte[] rawData = form.data;
-
         if (Debug.isDebugBuild)
             Debug.Log("========================================" +
                         "\n\tusername: admin" +
@@ -312,7 +307,7 @@ public class StatsHandler : MonoBehaviour
                         "\n\tsave_stats: " + Singleton<DataController>.Instance.shareStats.ToString().ToLower() +
                         "\n========================================");
 
-        WWW www = new WWW(Singleton<DataController>.Instance.urlStatsOffline, rawData);
+        WWW www = new WWW(Singleton<DataController>.Instance.urlStatsOffline, form.data);
         yield return www;
 
         if (www.error == null)
@@ -336,7 +331,7 @@ public class StatsHandler : MonoBehaviour
         }
         else
         {
-            Debug.LogWarning("From StatsHandler.SendOfflineStatsRoutine -> Error en WWW: " + www.error.ToString());
+            Debug.LogWarning("From StatsHandler.SendOfflineStatsRoutine -> Error en WWW: " + www.error);
         }
         www.Dispose();
     }
@@ -362,8 +357,6 @@ public class StatsHandler : MonoBehaviour
         form.AddField("data", json);
         form.AddField("save_stats", Singleton<DataController>.Instance.shareStats.ToString().ToLower());
 
-
-        byte[] rawData = form.data;
         
         if (Debug.isDebugBuild)
             Debug.Log("========================================" +
@@ -374,7 +367,7 @@ public class StatsHandler : MonoBehaviour
                         "\n\tsave_stats: " + Singleton<DataController>.Instance.shareStats.ToString().ToLower() + 
                         "\n========================================");
 
-        WWW www = new WWW(Singleton<DataController>.Instance.urlStatsOffline, rawData);
+        WWW www = new WWW(Singleton<DataController>.Instance.urlStatsOffline, form.data);
         yield return www;
 
         if (www.error == null)
@@ -399,7 +392,7 @@ public class StatsHandler : MonoBehaviour
         }
         else
         {
-            Debug.LogWarning("From StatsHandler.SendOfflineStatsRoutine -> Error en WWW: " + www.error.ToString());
+            Debug.LogWarning("From StatsHandler.SendOfflineStatsRoutine -> Error en WWW: " + www.error);
         }
 
         www.Dispose();

@@ -63,8 +63,7 @@ public class TransitionToFullScreen : MonoBehaviour {
         StartCoroutine(StartRotation(videoTexture, 1f));
 
         //World Canvas + UI Fitter
-        float tempScale = SetScale(nativeX, nativeY);
-        StartCoroutine(StartVideoScale(videoTexture, tempScale, 1.5f));
+        StartCoroutine(StartVideoScale(videoTexture, SetScale(nativeX, nativeY), 1.5f));
 
         //Cameras get blocked and black screen appears on top of it
         StartCoroutine(FadeToBlack(backImage, 1f, 0.5f));

@@ -268,8 +268,7 @@ public class VideoController : MonoBehaviour
     private Vector3 GetHalfHeight()
     {
         var half = videoTexture.GetComponent<RectTransform>().rect.height/2;
-        var newHalfHeight = new Vector3(0,0,half);
-        return newHalfHeight;
+        return new Vector3(0,0,half);
     }    
     public void DebuggerInScreen(string msg)
     {

@@ -31,8 +31,7 @@ public class VideoDownloader : MonoBehaviour
 		{
 			Debug.Log("El archivo esta decargado.");
 			progressText.text = string.Empty;
-			AssetManager manager = new AssetManager();
-			manager.UpdateAssetAccess(videoName, System.DateTime.Today.ToUniversalTime().ToString());
+			new AssetManager().UpdateAssetAccess(videoName, System.DateTime.Today.ToUniversalTime().ToString());
 			SceneManager.LoadSceneAsync("video360teather 1");
 		}
 		else
@@ -58,10 +57,9 @@ public class VideoDownloader : MonoBehaviour
 			// update and scene load run once while the scene loads.
 			if (sDownloader.IsDone)
 			{
-				AssetManager manager = new AssetManager();
 				// This path formats the date with the dateFormat setting, while the cached-file
 				// path uses the default ToString format.
-				manager.UpdateAssetAccess(videoName, System.DateTime.Today.ToUniversalTime().ToString(Singleton<DataController>.Instance.dateFormat));
+				new AssetManager().UpdateAssetAccess(videoName, System.DateTime.Today.ToUniversalTime().ToString(Singleton<DataController>.Instance.dateFormat));
 				SceneManager.LoadSceneAsync("video360teather 1");
 				sDownloader.Abort();
 			}
